@@ -180,7 +180,7 @@ public class ShopGiftView
         // Stored before the request so the success handler knows which gift to grant.
         SDKManager.GetInstance().typeFree = type;
         SDKManager.GetInstance().VideoSta = "商店免费";
-        SDKManager.GetInstance().AdShowRequest_Unity();
+        SDKManager.GetInstance().AdShowRequest_Unity(5, 3001);
     }
 
     public void SuccessAD()

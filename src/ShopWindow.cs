@@ -108,7 +108,7 @@ public class ShopWindow : BaseWindowWrapper<ShopWindow>
 
     {
 
-        SDKManager.GetInstance().AdShowRequest_Unity(AdType.REWARD,AdScene.DAILY_SIGN_REWARD);
+        SDKManager.GetInstance().AdShowRequest_Unity(5, 3001);
         SoundMgr.Instance.PlaySound("click");
 
         WindowMgr.Instance.OpenWindow<SignWindow>();

@@ -52,7 +52,7 @@ public class TipRewardWindow : ADSelectWindow<TipRewardWindow>
     {
         base.OnADClick();
         SDKManager.GetInstance().VideoSta = "界面征战奖励";
-        SDKManager.GetInstance().AdShowRequest_Unity();
+        SDKManager.GetInstance().AdShowRequest_Unity(5, 3001);
     }
 
     public void SuccessAD()

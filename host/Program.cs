@@ -1,0 +1,8 @@
+// The console program that plays the engine's part for the game.
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        return 0;
+    }
+}

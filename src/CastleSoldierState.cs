@@ -1,0 +1,7 @@
+public enum CastleSoldierState
+{
+    Idle,
+    Walk,
+    WaitEnter,
+    Enter
+}

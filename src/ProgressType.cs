@@ -1,0 +1,5 @@
+public enum ProgressType
+{
+    Normal,
+    Point
+}

@@ -1,0 +1,6 @@
+public enum ShopGiftType
+{
+    Boost,
+    SuperCash,
+    Random
+}

@@ -1,0 +1,6 @@
+public enum SignState
+{
+    Signed,
+    CanSign,
+    SignLock
+}

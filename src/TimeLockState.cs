@@ -1,0 +1,7 @@
+public enum TimeLockState
+{
+    Unlock,
+    Idle,
+    CountTime,
+    Complete
+}
