@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -12,6 +14,11 @@ using UnityEngine;
 /// </summary>
 public abstract class GameTest
 {
+    /// <summary>
+    /// Errors logged since the test began.
+    /// </summary>
+    protected List<string> errors = new List<string>();
+
     protected GameTest()
     {
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
@@ -35,5 +42,16 @@ public abstract class GameTest
             }
         }
         ((IDictionary)typeof(Send).GetField("msgDic", statics).GetValue(null)).Clear();
+        Debug.Sink = s => { if (s.StartsWith("Error")) errors.Add(s); };
+    }
+
+    /// <summary>
+    /// Loads the game's scene as the host does and runs it for the given game time.
+    /// </summary>
+    protected void StartGame(float seconds = 1)
+    {
+        SceneManager.SceneBuilder = Program.BuildScene;
+        SceneManager.LoadScene(1);
+        Engine.Run(seconds);
     }
 }

@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -9,11 +7,7 @@ public class StartTests : GameTest
     [Fact]
     public void SceneOneOpensMainWindowWithStartingBalancesAndRunsClean()
     {
-        List<string> errors = new List<string>();
-        Debug.Sink = s => { if (s.StartsWith("Error")) errors.Add(s); };
-        SceneManager.SceneBuilder = Program.BuildScene;
-        SceneManager.LoadScene(1);
-        Engine.Run(5);
+        StartGame(5);
 
         Transform main = GameObject.Find("Win_MainWindow").transform;
         Assert.Equal("20", main.Find("Top/Cash/Text").GetComponent<Text>().text);
