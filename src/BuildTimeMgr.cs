@@ -11,6 +11,7 @@ public class BuildTimeMgr : Singleton<BuildTimeMgr>
     public void Init()
     {
         InitDic();
+        InitMsg();
     }
     /// <summary>
     /// Subscribes to area restarts so each timer of the restarted area can reset.

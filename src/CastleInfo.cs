@@ -431,6 +431,7 @@ public class CastleInfo {
     public void Respawn() {
         CastlePower.SetNumber(0);
         Level = 0;
+        GetTimeLock();
         CurManagerSID = 0;
         curTime = 0f;
         CastleHP.SetNumber(0);
@@ -441,7 +442,7 @@ public class CastleInfo {
         perBouns = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).GetRefSuperCash().StoreReward;
         SetData();
         if (areaCastle.IsThisArea()) {
-            Send.SendMsg(SendType.ResetCastle);
+            Send.SendMsg(SendType.ResetCastle, areaID);
         }
     }
     /// <summary>

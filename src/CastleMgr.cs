@@ -15,12 +15,14 @@ public class CastleMgr : Singleton<CastleMgr> {
     private void InitMsg() {
         Send.RegisterMsg(SendType.UseManagerSkill, new BroadcastCallBack(UseManagerSkill));
         Send.RegisterMsg(SendType.CastleDamage, new BroadcastCallBack(CastleDamage));
+        Send.RegisterMsg(SendType.AreaRespawn, new BroadcastCallBack(AreaRespawn));
     }
     private void ClearMsg() {
         // New delegates wrapping the same instance method compare equal, so unregistering them
         // works.
         Send.UnregisterMsg(SendType.UseManagerSkill, new BroadcastCallBack(UseManagerSkill));
         Send.UnregisterMsg(SendType.CastleDamage, new BroadcastCallBack(CastleDamage));
+        Send.UnregisterMsg(SendType.AreaRespawn, new BroadcastCallBack(AreaRespawn));
     }
     private void AreaRespawn(object[] objs) {
         int areaID = (int)objs[0];

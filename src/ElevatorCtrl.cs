@@ -172,6 +172,7 @@ public class ElevatorCtrl : SingletonMonoBehavior<ElevatorCtrl> {
 
     void Reset(object[] objs)
     {
+        ChangePath();
         // The state is reset only when a carrier exists; with none, state is left as is.
         if (lessor == null) return;
         lessor.gameObject.SetActive(false);
