@@ -60,7 +60,8 @@ public static class Program
         else if (w[0] == "click")
         {
             Button button = go.GetComponents<Button>().FirstOrDefault();
-            Console.WriteLine(button == null ? "no button" : button.Click() ? "clicked" : "not clickable");
+            if (button == null) go.SendMessage("OnMouseDown"); // a tap on a model
+            Console.WriteLine(button == null ? "tapped" : button.Click() ? "clicked" : "not clickable");
         }
         else if (w[0] == "wait") Engine.Run(F(w[1]));
         else if (w[0] == "show") Show();

@@ -54,6 +54,7 @@ public class CastleProxy {
             return;
         }
 
+        Util.AddMissingComponent<ModelClickProxy>(castleModel).Set(SendType.CastleClick, castleID);
         txtLv = Util.GetChildControl<TextMesh>(castleModel.gameObject, "Info/txtLv");
         txtPower = Util.GetChildControl<BigNumAnimTextMesh>(castleModel.gameObject, "Info/txtPower");
         m_anim = castleModel.GetComponent<Animator>();

@@ -311,7 +311,7 @@ public class CastleWindow : UpgradeWindow<CastleWindow>
 
     /// <summary>
     /// If the player cannot afford the upgrade, the click requests a rewarded video; the level up
-    /// then comes through SuccessAD.
+    /// then comes through LevelUp.
     /// </summary>
     protected override void OnUpgradeClick()
     {
@@ -319,7 +319,7 @@ public class CastleWindow : UpgradeWindow<CastleWindow>
         if (castleInfo.CanLvUp(lvUpCount)) {
             castleInfo.LevelUp(lvUpCount);
         } else {
-            SDKManager.GetInstance().VideoSta = "升级面板奖励";
+            SDKManager.GetInstance().VideoSta = "免费升级";
             SDKManager.GetInstance().AdShowRequest_Unity(5, 3001);
         }
     }

@@ -183,6 +183,7 @@ public class ElevatorCtrl : SingletonMonoBehavior<ElevatorCtrl> {
     void GetLessor()
     {
         lessor = ObjectPool.Instance.GetObj("Elevator/flagModel");
+        Util.AddMissingComponent<ModelClickProxy>(lessor).Set(SendType.ElevatorClick, AreaMgr.Instance.CurAreadID);
         model = Util.GetChildControl<Transform>(lessor, "model");
         anim = Util.GetChildControl<Animator>(lessor, "model");
         anim.Rebind();

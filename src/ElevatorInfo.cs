@@ -366,7 +366,7 @@ public class ElevatorInfo
     }
     public void ElevatorClick()
     {
-
+        Singleton<WindowMgr>.Instance.OpenWindow<ElevatorWindow>();
     }
 
     void CountLoading()

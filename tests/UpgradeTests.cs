@@ -1,0 +1,96 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class UpgradeTests : GameTest
+{
+    CastleInfo castle;
+
+    /// <summary>
+    /// Starts the game, unlocks castle 1 (10 of the 20 starting coins), adds coins and taps the castle.
+    /// </summary>
+    void OpenCastle(double coins)
+    {
+        StartGame();
+        castle = CastleMgr.Instance.GetCastleInfo(1001, 1);
+        castle.LevelUp(1);
+        CurrencyMgr.Instance.AddCoin(1000, new BigNumber(coins));
+        GameObject.Find("fortress_1").SendMessage("OnMouseDown");
+    }
+
+    static bool Click(string path) => GameObject.Find(path).GetComponent<Button>().Click();
+    static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
+    static double Coins => CurrencyMgr.Instance.GetCoinInfo(1000).curCoin.Number;
+    static void AdWatched() => GameObject.Find("SDKManager").SendMessage("onAdClick", null);
+
+    [Fact]
+    public void CastleUpgradeX10PaysTheShownCostAndSavesTheLevel()
+    {
+        OpenCastle(1000);
+        Click("Win_CastleWindow/imgBG/Level/x10");
+        Assert.Equal("LvUp x9", Text("Win_CastleWindow/imgBG/txtLvUpCount"));
+        double cost = castle.CountCost(9).Number, before = Coins;
+
+        Assert.True(Click("Win_CastleWindow/imgBG/btnUpgrade"));
+
+        Assert.Equal(cost, before - Coins, 6);
+        Assert.Equal(10, castle.Level);
+        Assert.Equal(10, PlayerPrefs.GetInt("AreaCastle_1001_1"));
+        Assert.Equal("Level 10", Text("Win_CastleWindow/imgBG/txtTitle"));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void UnaffordableUpgradePaysNothingAndLaterOffersTheFreeLevelThroughTheAd()
+    {
+        OpenCastle(0);
+        Assert.False(Click("Win_CastleWindow/imgBG/btnUpgrade"));
+        Assert.Equal(10, Coins);
+
+        Engine.Run(21);
+        double before = Coins;
+        Assert.True(Click("Win_CastleWindow/imgBG/btnUpgrade"));
+        AdWatched();
+
+        Assert.Equal(before, Coins);
+        Assert.Equal(2, castle.Level);
+        Assert.Empty(errors.FindAll(e => !e.Contains("开始作战")));
+    }
+
+    [Fact]
+    public void MilestoneRewardPaysSuperCashPlainlyAndThreefoldAfterTheAd()
+    {
+        OpenCastle(1000);
+        for (int i = 0; i < 4; i++) Click("Win_CastleWindow/imgBG/btnUpgrade");
+        Assert.Equal("+5", Text("Win_BigUpgradeWindow/imgBG/txtCount"));
+        Click("Win_BigUpgradeWindow/imgBG/buttons/btnCollect");
+        Assert.Equal(5, CurrencyMgr.Instance.SuperCash.Number);
+        Assert.Null(GameObject.Find("Win_BigUpgradeWindow"));
+
+        Click("Win_CastleWindow/imgBG/Level/Max");
+        Click("Win_CastleWindow/imgBG/btnUpgrade");
+        Click("Win_BigUpgradeWindow/imgBG/buttons/btnAD");
+        AdWatched();
+
+        Assert.Equal(20, CurrencyMgr.Instance.SuperCash.Number);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TappingTheCarrierOpensItsWindowAndAnUpgradePaysAndSavesTheLevel()
+    {
+        OpenCastle(100);
+        GameObject.Find("flagModel(Clone)").SendMessage("OnMouseDown");
+        double before = Coins;
+
+        Assert.True(Click("Win_ElevatorWindow/imgBG/btnUpgrade"));
+
+        Assert.Equal(15, before - Coins, 6);
+        Assert.Equal(2, PlayerPrefs.GetInt("LessorLv_1001"));
+        Assert.Equal("Level 2", Text("Win_ElevatorWindow/imgBG/txtTitle"));
+        Transform rows = GameObject.Find("Win_ElevatorWindow/imgBG/Info").transform;
+        Assert.Equal(new[] { "26", "6.25/s", "2.25" }, new[] { 2, 3, 4 }.Select(i => rows.GetChild(i).Find("txtValue").GetComponent<Text>().text));
+        Assert.Empty(errors);
+    }
+}
