@@ -133,12 +133,12 @@ public class UpgradeWindow<T> : BaseWindowWrapper<T> where T : BaseWindow
     }
 
     /// <summary>
-    /// Shows the free upgrade button with the levels it gives, or hides it when it gives none.
+    /// Shows the free upgrade button, or hides it when the budget reaches no level.
     /// </summary>
     protected virtual void RefreshFreeUpgradeBtn(int count = 1)
     {
         btnFreeUpgrade.gameObject.SetActive(count > 0);
-        Util.SetText(txtFreeUpgrade, "Free +{0} Lv", count);
+        Util.SetText(txtFreeUpgrade, "Free Upgrade");
     }
 
     #endregion
