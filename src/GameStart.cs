@@ -36,12 +36,14 @@ public class GameStart : MonoBehaviour
         SignMgr.Instance.Init();
 
         foreach (Type type in new[] { typeof(BattleCtrl), typeof(CastleCtrl), typeof(FightCtrl), typeof(CastleArrayCtrl),
-            typeof(GainCoinCtrl), typeof(TipCtrl), typeof(SoundMgr), typeof(ObjectPool), typeof(UIRootTwoD), typeof(SDKManager) })
+            typeof(GainCoinCtrl), typeof(TipCtrl), typeof(SoundMgr), typeof(ObjectPool), typeof(UIRootTwoD) })
         {
             new GameObject(type.Name).AddComponent(type);
         }
         // The camera needs its children, so it comes from a prefab.
         Instantiate(Resources.Load<GameObject>("CameraCtrl")).AddComponent<CameraCtrl>();
+        // The ad channel and the back key's second-press window are set on the prefab.
+        Instantiate(Resources.Load<GameObject>("SDKManager"));
 
         WindowMgr.Instance.OpenWindow<MainWindow>();
         BattleMgr.Instance.StartBattle();
