@@ -54,7 +54,8 @@ public static class Program
 
     static void Run(string[] w)
     {
-        GameObject go = w[0] == "click" || w[0] == "drag" ? GameObject.Find(w[1]) : null;
+        if (w[0] == "click") w = new[] { w[0], string.Join(" ", w[1..]) }; // a name may hold spaces
+        GameObject go = w[0] == "click" || w[0] == "drag" ? Find(w[1]) : null;
         if ((w[0] == "click" || w[0] == "drag") && go == null)
             Console.WriteLine("no active object " + w[1]);
         else if (w[0] == "click")
@@ -80,6 +81,15 @@ public static class Program
         else Console.WriteLine("commands: click <path>, wait <s>, show, key <KeyCode>, drag <path> <dx> <dy>, sdk <method> [arg], quit");
     }
 
+    /// <summary>The active object at that path; "path#2" is the second of several at the same path.</summary>
+    static GameObject Find(string path)
+    {
+        string[] p = path.Split('#');
+        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>())
+            .Where(t => ("/" + Path(t, null)).EndsWith("/" + p[0])).Select(t => t.gameObject)
+            .Skip(p.Length > 1 ? int.Parse(p[1]) - 1 : 0).FirstOrDefault();
+    }
+
     /// <summary>Each open window with its shown texts and the paths of its active buttons.</summary>
     static void Show()
     {
@@ -91,6 +101,9 @@ public static class Program
             Console.WriteLine("  buttons: " + string.Join(" ", win.GetComponentsInChildren<Button>()
                 .Where(b => b.enabled && b.interactable).Select(b => Path(b.transform, win.transform.parent))));
         }
+        foreach (GameObject canvas in Engine.Roots.Where(r => r.name.StartsWith("SceneCanvas")))
+            Console.WriteLine("[castles] buttons: " + string.Join(" ", canvas.GetComponentsInChildren<Button>()
+                .Where(b => b.enabled && b.interactable).Select(b => Path(b.transform, null))));
     }
 
     /// <summary>The path from below top to t.</summary>
