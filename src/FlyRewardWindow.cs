@@ -48,6 +48,7 @@ public class FlyRewardWindow : ADSelectWindow<FlyRewardWindow>
         // once the window is gone.
         Singleton<FlyRewardMgr>.Instance.GetReward();
         Singleton<WindowMgr>.Instance.CloseWindow<FlyRewardWindow>();
+        Send.SendMsg(SendType.HideFlyBtn);
         Send.SendMsg(SendType.CheckAD);
     }
 
@@ -60,5 +61,6 @@ public class FlyRewardWindow : ADSelectWindow<FlyRewardWindow>
     {
         base.OnCollectClick();
         Singleton<WindowMgr>.Instance.CloseWindow<FlyRewardWindow>();
+        Send.SendMsg(SendType.HideFlyBtn);
     }
 }
