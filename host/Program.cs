@@ -102,8 +102,14 @@ public static class Program
                 .Where(b => b.enabled && b.interactable).Select(b => Path(b.transform, win.transform.parent))));
         }
         foreach (GameObject canvas in Engine.Roots.Where(r => r.name.StartsWith("SceneCanvas")))
-            Console.WriteLine("[castles] buttons: " + string.Join(" ", canvas.GetComponentsInChildren<Button>()
+        {
+            Console.WriteLine("[castles] power/HP: " + string.Join(" ", Engine.Roots.SelectMany(r => r.GetComponentsInChildren<TextMesh>())
+                .Where(t => t.name == "txtPower").Select(t => t.transform.parent.parent.name + "=" + t.text)));
+            Console.WriteLine("  texts: " + string.Join(" | ", canvas.GetComponentsInChildren<Text>()
+                .Where(t => t.enabled && t.text != "").Select(t => Path(t.transform, canvas.transform) + "=" + t.text.Replace("\n", " "))));
+            Console.WriteLine("  buttons: " + string.Join(" ", canvas.GetComponentsInChildren<Button>()
                 .Where(b => b.enabled && b.interactable).Select(b => Path(b.transform, null))));
+        }
     }
 
     /// <summary>The path from below top to t.</summary>
