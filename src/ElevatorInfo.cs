@@ -115,6 +115,17 @@ public class ElevatorInfo
         float ua;
         bool ub;
         bool uc;
+        if (mgrInfo == null) return;
+        ua = mgrInfo.refManager.ValueX;
+        ub = mgrInfo.state == ManagerState.Use;
+        uc = ub != managerInUse;
+        managerInUse = ub;
+        mgrSpeedFactor = ub && mgrInfo.skill == ManagerSkill.ElevatorTiersPerSecondsMultiplier ? ua : 1;
+        mgrCapacityFactor = ub && mgrInfo.skill == ManagerSkill.ElevatorCapacityMultiplier ? ua : 1;
+        mgrLoadingSpeedFactor = ub && mgrInfo.skill == ManagerSkill.ElevatorLoadingSpeedPerSecondMultiplier ? ua : 1;
+        mgrCostFactor = ub && mgrInfo.skill == ManagerSkill.ElevatorUpgradeCostReduction ? ua : 1;
+        if (uc)
+            Send.SendMsg(SendType.ElevatorInfoRefresh);
     }
 
     void ResetFactor()

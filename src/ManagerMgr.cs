@@ -175,7 +175,7 @@ public class ManagerInfo
 
     /// <summary>
     /// Both phases count from LastUseTime, so with ActiveTime 30 and Cooldown 300 the skill is in
-    /// use for 0..30, cooling for 30..300 and idle after. A LastUseTime of 0 reads as long idle.
+    /// use for 0..30, cooling for 30..330 and idle after. A LastUseTime of 0 reads as long idle.
     /// </summary>
     public void SetState()
     {
@@ -186,7 +186,7 @@ public class ManagerInfo
         {
             state = ManagerState.Use;
         }
-        else if (offsetTime >= refManager.ActiveTime && offsetTime < refManager.Cooldown)
+        else if (offsetTime >= refManager.ActiveTime && offsetTime < refManager.ActiveTime + refManager.Cooldown)
         {
             state = ManagerState.CoolDown;
         }

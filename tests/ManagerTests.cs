@@ -1,0 +1,106 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ManagerTests : GameTest
+{
+    const string Castle = "Win_CastleWindow/imgBG/Manager/", Carrier = "Win_ElevatorWindow/imgBG/Manager/", Cur = "scroll/panel/Cur/curManager/";
+    CastleInfo castle;
+
+    BigNumber Coins => CurrencyMgr.Instance.GetCoinInfo(1000).curCoin;
+
+    static bool Click(string path) => GameObject.Find(path).GetComponent<Button>().Click();
+
+    /// <summary>Starts the game with castle 1 built and the coins given, and opens its window.</summary>
+    void OpenCastle(int coins)
+    {
+        StartGame();
+        castle = CastleMgr.Instance.GetCastleInfo(1001, 1);
+        castle.LevelUp();
+        CurrencyMgr.Instance.AddCoin(1000, new BigNumber(coins - Coins.Number));
+        CastleWindow.Instance.OpenWindow(1);
+        Engine.Step(0.1f);
+    }
+
+    [Fact]
+    public void HirePaysAndAssignsAndTheCastleTrainsByItself()
+    {
+        OpenCastle(100);
+
+        Assert.True(Click(Castle + "btnHire"));
+        Engine.Run(5);
+
+        Assert.Equal(50, Coins.Number);
+        Assert.Equal(1, castle.CurManagerSID);
+        Assert.Equal("Arthur", GameObject.Find(Castle + Cur + "txtName").GetComponent<Text>().text);
+        Assert.True(castle.CastlePower.Number > 0);
+        Assert.Equal("70", GameObject.Find(Castle + "btnHire/txtCost").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void HireIsRefusedWithoutEnoughCoins()
+    {
+        OpenCastle(49);
+
+        Assert.False(Click(Castle + "btnHire"));
+        Assert.Equal(49, Coins.Number);
+        Assert.Equal(0, ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Castle).ManagerCount);
+        Assert.Equal(0, castle.CurManagerSID);
+    }
+
+    [Fact]
+    public void CastleSkillSpeedsTrainingThenCoolsDown()
+    {
+        OpenCastle(50);
+        Click(Castle + "btnHire");
+        double cycle = castle.maxTime;
+        ManagerInfo mgr = ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Castle).GetManagerInfo(1);
+
+        Assert.True(Click(Castle + Cur + "Skill"));
+        Assert.True(castle.maxTime < cycle);
+        mgr.LastUseTime -= 31;
+        Engine.Run(1.1f);
+
+        Assert.Equal(cycle, castle.maxTime);
+        mgr.LastUseTime -= 270;
+        Engine.Run(1.1f);
+
+        Assert.Equal(ManagerState.CoolDown, mgr.state);
+        Assert.StartsWith("Ready in 0:00:2", GameObject.Find(Castle + Cur + "Skill/panel/txtTime").GetComponent<Text>().text);
+        Assert.False(Click(Castle + Cur + "Skill"));
+    }
+
+    [Fact]
+    public void CarrierSkillSpeedsTheCarrier()
+    {
+        StartGame();
+        CurrencyMgr.Instance.AddCoin(1000, new BigNumber(60));
+        WindowMgr.Instance.OpenWindow<ElevatorWindow>();
+        ElevatorInfo carrier = ElevatorMgr.Instance.GetInfo(1001);
+
+        Assert.True(Click(Carrier + "btnHire"));
+        Assert.Equal(1, carrier.CurManagerSID);
+        Assert.Equal(1, carrier.mgrSpeedFactor);
+        Assert.True(Click(Carrier + Cur + "Skill"));
+        Assert.Equal(2, carrier.mgrSpeedFactor);
+    }
+
+    [Fact]
+    public void SaleReturnsCoinsAndEmptiesTheSlot()
+    {
+        OpenCastle(50);
+        Click(Castle + "btnHire");
+        MgrPostInfo post = ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Castle);
+
+        Assert.True(Click(Castle + Cur + "btnAssign"));
+        Assert.Equal(0, castle.CurManagerSID);
+        Engine.Step(0.1f);
+        Assert.True(Click(Castle + "scroll/panel/list/manager(Clone)/btnSale"));
+        Engine.Step(0.1f);
+        Assert.True(Click("Win_SaleManagerWindow/imgBG/btnHalf"));
+
+        Assert.Equal(25, Coins.Number);
+        Assert.Equal(0, post.GetManagerInfo(1).Index);
+        Assert.Empty(post.canUseList);
+    }
+}
