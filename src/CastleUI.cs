@@ -302,9 +302,8 @@ public class CastleUI
             imgMgrTime.gameObject.SetActive(mgrInfo.state != ManagerState.Idle);
             txtMgrTime.text = mgrInfo.GetTimeDesc();
         }
-        // The flag is cleared after SuccessAD; every CastleUI polling it this frame before the
-        // clear also runs SuccessAD.
-        if (SDKManager.GetInstance().unlock)
+        // Only a widget that holds a build timer takes the flag and clears it.
+        if (SDKManager.GetInstance().unlock && buildTimeInfo != null)
         {
             SuccessAD();
             SDKManager.GetInstance().unlock = false;
