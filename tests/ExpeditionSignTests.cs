@@ -113,7 +113,8 @@ public class ExpeditionSignTests : GameTest
 
         PlayerPrefs.SetString("LastSignDate", System.DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
         SignMgr.Instance.Init();
-        SignMgr.Instance.Sign();
+        WindowMgr.Instance.OpenWindow<SignWindow>();
+        Click("Win_SignWindow/imgBG/btnSign");
         Assert.Equal(25, CurrencyMgr.Instance.SuperCash.Number);
     }
 }
