@@ -34,8 +34,9 @@ public class MapTests : GameTest
     static void Click(string path)
     {
         Assert.True(GameObject.Find(path).GetComponent<UnityEngine.UI.Button>().Click(), path);
-        Engine.Run(1);
     }
+
+    static string IdleCash => GameObject.Find("Win_MainWindow/Top/IdleCash/Text").GetComponent<UnityEngine.UI.Text>().text;
 
     static BigNumber Coins => CurrencyMgr.Instance.GetCoinInfo(1000).curCoin;
 
@@ -67,6 +68,8 @@ public class MapTests : GameTest
         Assert.Empty(CastleMgr.Instance.GetCastleList(1002));
         Assert.True(ElevatorCtrl.Instance.transform.Find("path/1002").gameObject.activeSelf);
         Assert.Equal(0, CastleMgr.Instance.GetCastleInfo(1002, 1).CurManagerSID);
+        Engine.Run(5);
+        Assert.Equal("0/s", IdleCash);
 
         Click("Win_MainWindow/Btn_Map");
         Click("Win_MapWindow/Map/World1/Area/1001/Button");
@@ -74,6 +77,7 @@ public class MapTests : GameTest
         Assert.Equal(1001, AreaMgr.Instance.CurAreadID);
         Assert.Equal(4, CastleMgr.Instance.GetCastleList(1001).Count);
         Assert.Equal(1, CastleMgr.Instance.GetCastleInfo(1001, 1).CurManagerSID);
+        Assert.Equal("0.1/s", IdleCash);
         Assert.Empty(errors);
     }
 
@@ -119,17 +123,20 @@ public class MapTests : GameTest
     }
 
     [Fact]
-    public void OfflineEarningsOfManagedCastlesAreCappedAndPaidThreefoldAfterTheAd()
+    public void OfflineEarningsOfManagedCastlesCountBoostsAreCappedAndPaidThreefoldAfterTheAd()
     {
         Start("100000");
         ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Castle).Hire(true, 1);
+        BoostMgr.Instance.AddTime(BoostType.Boost_x2, 3600);
         Restart(1001, 24 * 40);
 
         AreaOffline offline = OfflineMgr.Instance.GetAreaOffline(1001);
         double reward = offline.OffLineReward.Number, coins = Coins.Number;
         Assert.NotNull(GameObject.Find("Win_OfflineWindow"));
         Assert.Equal(30 * 24 * 3600, offline.OffLineTime);
-        Assert.Equal(OfflineMgr.Instance.GetBaseOfflineIncom(1001).Number * offline.OffLineTime, reward, 3);
+        // The boost's hour (less a second if the clock ticked before the quit) counts twice.
+        double boosted = reward / OfflineMgr.Instance.GetBaseOfflineIncom(1001).Number - offline.OffLineTime;
+        Assert.InRange(boosted, 3598.99, 3600.01);
         Click("Win_OfflineWindow/imgBG/buttons/btnAD");
         GameObject.Find("SDKManager").SendMessage("onAdClick", null);
         Assert.Equal(coins + 3 * reward, Coins.Number, 3);
@@ -160,6 +167,7 @@ public class MapTests : GameTest
         Assert.True(CastleMgr.Instance.GetCastleInfo(1001, 3).TimeLock);
         Engine.Run(20);
         Assert.NotNull(GameObject.Find("Win_MainWindow"));
+        Assert.Null(GameObject.Find("Win_RespawnWindow"));
         Assert.Empty(errors);
     }
 }
