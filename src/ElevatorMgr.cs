@@ -95,7 +95,7 @@ public class ElevatorMgr : Singleton<ElevatorMgr>
     {
         foreach (KeyValuePair<int, ElevatorInfo> kv in infoDic)
         {
-            kv.Value.Respawn();
+            kv.Value.RespawnElevator();
         }
     }
 

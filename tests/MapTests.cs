@@ -56,6 +56,7 @@ public class MapTests : GameTest
     {
         Start("100000");
         ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Castle).Hire(true, 1);
+        ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Elevator).Hire(true, 0);
         double coins = Coins.Number;
 
         UnlockAndChangeTo1002();
@@ -77,6 +78,7 @@ public class MapTests : GameTest
         Assert.Equal(1001, AreaMgr.Instance.CurAreadID);
         Assert.Equal(4, CastleMgr.Instance.GetCastleList(1001).Count);
         Assert.Equal(1, CastleMgr.Instance.GetCastleInfo(1001, 1).CurManagerSID);
+        Assert.Equal(1, ElevatorMgr.Instance.GetInfo(1001).CurManagerSID);
         Assert.Equal("0.1/s", IdleCash);
         Assert.Empty(errors);
     }
