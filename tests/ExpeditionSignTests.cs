@@ -21,8 +21,8 @@ public class ExpeditionSignTests : GameTest
         PlayerPrefs.SetInt("ExpeditionRarity_1", 2);
         for (int i = 1; i <= 3; i++) PlayerPrefs.SetInt("ExpeditionReward_1_" + i, i);
         StartGame();
-        // As MapWindow's Map/btnExpedition does.
-        WindowMgr.Instance.OpenWindow<ExpeditionWindow>();
+        WindowMgr.Instance.OpenWindow<MapWindow>();
+        Click("Win_MapWindow/Map/btnExpedition");
         Click("Win_ExpeditionWindow/imgBG/idle/btnExpedition");
         Transform offers = GameObject.Find("Win_ExpeditionWindow/ExpeditionPlane/scroll/plane/list").transform;
         Assert.Equal(3, offers.Cast<Transform>().Count(t => t.gameObject.activeSelf));
