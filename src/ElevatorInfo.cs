@@ -286,6 +286,7 @@ public class ElevatorInfo
             var bonusCount = CheckBonusCount(Level);
             if (bonusCount > 0)
             {
+                ADSelectWindow<BigUpgradeWindow>.Instance.OpenWindow(perBouns, bonusCount, 3);
             }
             CheckBonusLv();
 

@@ -93,4 +93,21 @@ public class UpgradeTests : GameTest
         Assert.Equal(new[] { "26", "6.25/s", "2.25" }, new[] { 2, 3, 4 }.Select(i => rows.GetChild(i).Find("txtValue").GetComponent<Text>().text));
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void CarrierMilestoneOpensTheRewardWindowAndItsCollectPaysEachMilestoneCrossed()
+    {
+        OpenCastle(1000);
+        GameObject.Find("flagModel(Clone)").SendMessage("OnMouseDown");
+        Click("Win_ElevatorWindow/imgBG/btnUpgrade");
+        Assert.Null(GameObject.Find("Win_BigUpgradeWindow"));
+
+        Click("Win_ElevatorWindow/imgBG/Level/x10");
+        Click("Win_ElevatorWindow/imgBG/btnUpgrade");
+        Assert.Equal(10, ElevatorMgr.Instance.GetInfo(1001).Level);
+        Click("Win_BigUpgradeWindow/imgBG/buttons/btnCollect");
+
+        Assert.Equal(10, CurrencyMgr.Instance.SuperCash.Number);
+        Assert.Equal(new[] { "Error: error RefElevator key:11" }, errors.Distinct());
+    }
 }
