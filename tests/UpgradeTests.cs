@@ -42,6 +42,22 @@ public class UpgradeTests : GameTest
     }
 
     [Fact]
+    public void EachCastleLevelRaisesTheTotalExtractionTheWindowShows()
+    {
+        OpenCastle(1e9);
+        foreach (CastleInfo info in Enumerable.Range(1, 5).Select(c => CastleMgr.Instance.GetCastleInfo(1001, c)))
+        {
+            if (info.Level == 0) info.LevelUp(1);
+            for (double last = 0, now; ; info.LevelUp(1))
+            {
+                Assert.True((now = info.TotalGain(info.Level).Number) > last, $"castle {info.castleID} level {info.Level}");
+                if (info.IsMax()) break;
+                last = now;
+            }
+        }
+    }
+
+    [Fact]
     public void UnaffordableUpgradePaysNothingAndLaterOffersTheFreeLevelThroughTheAd()
     {
         OpenCastle(0);
