@@ -234,6 +234,8 @@ public class BuildTimeInfo
         // Moving the start time back shortens what is left; 1800 seconds of a 3600-second lock
         // means half of it.
         LastTimeLock -= reducedPerRv;
+        WatchCount++;
+        LastWatchTime = TimeMgr.GetTimeStamp();
     }
 
     public void SuperCashReduce()

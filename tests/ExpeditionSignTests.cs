@@ -80,6 +80,39 @@ public class ExpeditionSignTests : GameTest
         Assert.Empty(errors);
     }
 
+    [Fact]
+    public void BuildTimeLockOffersNoAdPastTheHourlyLimitUntilTheHourHasPassed()
+    {
+        PlayerPrefs.SetInt("AreaCastle_1001_1", 1);
+        PlayerPrefs.SetInt("AreaCastle_1001_2", 1);
+        PlayerPrefs.SetInt("1001_2", 1);
+        PlayerPrefs.SetInt("1001_3", 1);
+        PlayerPrefs.SetString("CoinKey_1000", "1000");
+        PlayerPrefs.SetInt("WatchRvCount_1001_3", 2);
+        PlayerPrefs.SetString("LastWatchTime_1001_3", TimeMgr.GetTimeStamp().ToString());
+        StartGame();
+        BuildTimeInfo info = BuildTimeMgr.Instance.GetInfo(1001, 3);
+        Click(LockBtn);
+        long start = info.LastTimeLock;
+
+        Click(LockBtn);
+        AdWatched();
+        Engine.Step(0.1f);
+        Click(LockBtn);
+        AdWatched();
+        Engine.Step(0.1f);
+        Assert.Equal(start - 300, info.LastTimeLock);
+        Assert.Equal(3, PlayerPrefs.GetInt("WatchRvCount_1001_3"));
+
+        info.LastWatchTime -= 3600;
+        Engine.Run(1.1f);
+        Click(LockBtn);
+        AdWatched();
+        Engine.Step(0.1f);
+        Assert.Equal(start - 600, info.LastTimeLock);
+        Assert.Empty(errors);
+    }
+
     /// <summary>
     /// Reached the CastleLvUp step, signs day 1 from the main window.
     /// </summary>
