@@ -84,6 +84,7 @@ public class BoostTime
             LastTime = TimeMgr.GetTimeStamp(true);
         }
         TotalTime += addTime;
+        OffestTime = TotalTime - curTime;
         inUse = true;
         Singleton<BoostMgr>.Instance.GetTotalMul();
     }

@@ -80,21 +80,21 @@ public class CollectPlane : SingletonMonoBehavior<CollectPlane> {
     /// </summary>
     private void SuccessADCollectAll() {
         AreaOffline offline;
+        BigNumber paid = new BigNumber((string)null, 0);
         for (int i = 0; i < viewList.Count; i++) {
             if (!viewList[i].isCurArea) {
                 offline = viewList[i].offline;
                 // Order matters: the elapsed offline time is read first, the reward is then paid
                 // with 2 as its argument, and OnQuitGame is called last.
                 offline.GetOffTime();
+                paid.Add(offline.OffLineReward * 2);
                 offline.GetOfflineReward(2);
                 offline.OnQuitGame();
             }
         }
 
-        // Rows and the total are redrawn before the tip is built, so txtTotalCoin.text already
-        // holds the total from after collection, not the amount just paid.
         RefreshView();
-        SingletonMonoBehavior<TipCtrl>.Instance.SaveTip("You Get:", RefLanguage.GetValue("Offline Reward") + txtTotalCoin.text,
+        SingletonMonoBehavior<TipCtrl>.Instance.SaveTip("You Get:", RefLanguage.GetValue("Offline Reward") + paid.To3LengthString(),
             "common/icn_currency", "");
         // Broadcasting CheckAD also reaches this panel's own CheckAD handler, so the button state
         // refreshes right away.

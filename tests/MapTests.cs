@@ -116,6 +116,8 @@ public class MapTests : GameTest
         // Collect reads the time away again, so a second may have passed.
         double perSecond = OfflineMgr.Instance.GetBaseOfflineIncom(1002).Number;
         Assert.InRange(Coins.Number - coins - 2 * reward, -0.01, 2 * perSecond + 0.01);
+        string tip = GameObject.Find("Win_TipWindow/imgBG/imgDesc/txtDesc").GetComponent<UnityEngine.UI.Text>().text;
+        Assert.Equal("Offline Reward +" + new BigNumber(Coins.Number - coins).To3LengthString(), tip);
         Assert.Equal(0, offline.OffLineReward.Number);
 
         Click("Win_MapWindow/Collect/Panel/Total/btnBoost");

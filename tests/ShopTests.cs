@@ -42,6 +42,9 @@ public class ShopTests : GameTest
         WindowMgr.Instance.OpenWindow<BoostWindow>();
         Click("Win_BoostWindow/Panel/Backpack/panel/boost/item(Clone)");
         Confirm("Win_BoostWindow");
+        GameObject shown = GameObject.Find("Win_MainWindow").transform.Find("Btn_Boost/txtTime").gameObject;
+        while (!shown.activeSelf) Engine.Step(0.02f);
+        Assert.Matches("^0:(30:00|29:59)$", shown.GetComponent<Text>().text);
 
         BoostTime x4 = BoostMgr.Instance.timeList.Find(t => t.type == BoostType.Boost_x4);
         Assert.Equal(4, BoostMgr.Instance.totalMul);
