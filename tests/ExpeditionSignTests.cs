@@ -45,18 +45,33 @@ public class ExpeditionSignTests : GameTest
         Assert.Empty(errors);
     }
 
-    [Fact]
-    public void BuildTimeLockIsPaidShortenedSkippedAndThenUnlocked()
+    /// <summary>
+    /// Starts with castles 1 and 2 ours, 1000 coins and castle 3, build-locked for 600 s, neutral.
+    /// </summary>
+    BuildTimeInfo StartAtBuildLock()
     {
-        // Castles 1 and 2 are ours and castle 3, build-locked for 600 s, is neutral.
         PlayerPrefs.SetInt("AreaCastle_1001_1", 1);
         PlayerPrefs.SetInt("AreaCastle_1001_2", 1);
         PlayerPrefs.SetInt("1001_2", 1);
         PlayerPrefs.SetInt("1001_3", 1);
         PlayerPrefs.SetString("CoinKey_1000", "1000");
-        PlayerPrefs.SetString("SuperCash", "50");
         StartGame();
-        BuildTimeInfo info = BuildTimeMgr.Instance.GetInfo(1001, 3);
+        return BuildTimeMgr.Instance.GetInfo(1001, 3);
+    }
+
+    /// <summary>Presses the running lock's button and watches the ad, if one is offered.</summary>
+    static void WatchLockAd()
+    {
+        Click(LockBtn);
+        AdWatched();
+        Engine.Step(0.1f);
+    }
+
+    [Fact]
+    public void BuildTimeLockIsPaidShortenedSkippedAndThenUnlocked()
+    {
+        PlayerPrefs.SetString("SuperCash", "50");
+        BuildTimeInfo info = StartAtBuildLock();
         Assert.Equal(TimeLockState.Idle, info.timeLockState);
         Assert.NotNull(GameObject.Find("fortress_3/wall"));
 
@@ -64,9 +79,7 @@ public class ExpeditionSignTests : GameTest
         Assert.Equal(800, CurrencyMgr.Instance.GetCoinInfo(1000).curCoin.Number);
         Assert.Equal(TimeLockState.CountTime, info.timeLockState);
         long start = info.LastTimeLock;
-        Click(LockBtn);
-        AdWatched();
-        Engine.Step(0.1f);
+        WatchLockAd();
         Assert.Equal(start - 300, info.LastTimeLock);
 
         Click("CastleUI(Clone)/Unlock/Button/btn_2");
@@ -83,32 +96,20 @@ public class ExpeditionSignTests : GameTest
     [Fact]
     public void BuildTimeLockOffersNoAdPastTheHourlyLimitUntilTheHourHasPassed()
     {
-        PlayerPrefs.SetInt("AreaCastle_1001_1", 1);
-        PlayerPrefs.SetInt("AreaCastle_1001_2", 1);
-        PlayerPrefs.SetInt("1001_2", 1);
-        PlayerPrefs.SetInt("1001_3", 1);
-        PlayerPrefs.SetString("CoinKey_1000", "1000");
         PlayerPrefs.SetInt("WatchRvCount_1001_3", 2);
         PlayerPrefs.SetString("LastWatchTime_1001_3", TimeMgr.GetTimeStamp().ToString());
-        StartGame();
-        BuildTimeInfo info = BuildTimeMgr.Instance.GetInfo(1001, 3);
+        BuildTimeInfo info = StartAtBuildLock();
         Click(LockBtn);
         long start = info.LastTimeLock;
 
-        Click(LockBtn);
-        AdWatched();
-        Engine.Step(0.1f);
-        Click(LockBtn);
-        AdWatched();
-        Engine.Step(0.1f);
+        WatchLockAd();
+        WatchLockAd();
         Assert.Equal(start - 300, info.LastTimeLock);
         Assert.Equal(3, PlayerPrefs.GetInt("WatchRvCount_1001_3"));
 
         info.LastWatchTime -= 3600;
         Engine.Run(1.1f);
-        Click(LockBtn);
-        AdWatched();
-        Engine.Step(0.1f);
+        WatchLockAd();
         Assert.Equal(start - 600, info.LastTimeLock);
         Assert.Empty(errors);
     }
