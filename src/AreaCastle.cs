@@ -120,9 +120,9 @@ public class AreaCastle
         curLockID = 0;
         for (int i = 0; i < castleList.Count; i++)
         {
-            // Picks the first castle that passes both IsUnlock and CanUnlock, or leaves 0 when
-            // none does.
-            if (castleList[i].IsUnlock() && castleList[i].CanUnlock())
+            // Picks the first castle still locked that can be unlocked next, or leaves 0 when
+            // none is.
+            if (!castleList[i].IsUnlock() && castleList[i].CanUnlock())
             {
                 curLockID = castleList[i].castleID;
                 return;

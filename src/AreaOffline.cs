@@ -188,7 +188,7 @@ public class AreaOffline
                     {
                         totalIncome.Add(income * (boost.Keys.Sum() * 2) * marketRvTime);
                         totalIncome.Add(income * boost.Keys.Sum() * (time - marketRvTime));
-                        time -= marketRvTime;
+                        time = 0;
                     }
                 }
                 else

@@ -147,8 +147,8 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
 
     public void GetRandomBoost(ShopBoostType type)
     {
-        // Roll in 0..1 in hundredths, given that RangeWithMax includes 100.
-        float randomBoostRate = ToolMgr.RangeWithMax(0, 100) / 100f;
+        // Roll in 0.01..1 in hundredths, given that RangeWithMax includes 100.
+        float randomBoostRate = ToolMgr.RangeWithMax(1, 100) / 100f;
 
         float tmpBoostRate = 1f;
         int boostID = 0;
@@ -163,16 +163,16 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
                 }
                 else
                 {
-                    // Subtracts each probability from 1 in turn; whenever the roll exceeds the
-                    // remainder the bucket key is taken. E.g. keys 0.1, 0.3, 0.6 with roll 0.95:
-                    // 1−0.1 = 0.9 < 0.95 picks 0.1. The result must land exactly on a key or the
-                    // lookup throws.
+                    // Subtracts each probability from 1 in turn; the first bucket whose remainder the
+                    // roll exceeds is taken. E.g. keys 0.1, 0.3, 0.6 with roll 0.95: 1−0.1 = 0.9 <
+                    // 0.95 picks 0.1. Keys that sum to 1 leave no roll without a bucket.
                     foreach (var item in boostShopDic)
                     {
                         tmpBoostRate -= item.Key;
                         if (randomBoostRate > tmpBoostRate)
                         {
                             tmpBoostRate = item.Key;
+                            break;
                         }
                     }
                     boostID = boostShopDic[tmpBoostRate][UnityEngine.Random.Range(0, boostShopDic[tmpBoostRate].Count)];
@@ -185,6 +185,7 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
                     if (randomBoostRate > tmpBoostRate)
                     {
                         tmpBoostRate = item.Key;
+                        break;
                     }
                 }
                 boostID = superBoostShopDic[tmpBoostRate][UnityEngine.Random.Range(0, superBoostShopDic[tmpBoostRate].Count)];

@@ -275,6 +275,7 @@ public class BuildTimeInfo
         LastWatchTime = 0;
         GetTimeLock();
         GetADTimeLock();
+        timeLockState = TimeLock ? TimeLockState.Idle : TimeLockState.Unlock;
     }
 
     public bool CanCashReduce()

@@ -292,14 +292,11 @@ public class CastleInfo {
         }
         return result;
     }
-    /// <summary>
-    /// Reads NumOfSoldier, the same field as GetCount.
-    /// </summary>
     public int GetSpeed(int _lv) {
         int result = 1;
         RefCastle refCastle = RefCastle.GetRefWithID(castleID, _lv);
         if (refCastle != null) {
-            result = refCastle.NumOfSoldier;
+            result = refCastle.Speed;
         }
         return result;
     }
@@ -310,7 +307,10 @@ public class CastleInfo {
     }
     public void FreeLevelUp() {
         int freeCount = GetFreeLevelUpCount();
-        SetLv(1);
+        // At least the one level that the upgrade button's free offer promises, never past the max.
+        if (!IsMax()) {
+            SetLv(Mathf.Max(freeCount, 1));
+        }
     }
     /// <summary>
     /// Counts how many next levels 300 times the base income can buy in a row. If none is
@@ -398,7 +398,7 @@ public class CastleInfo {
         BigNumber capacity = GetCapacity(_lv);
         BigNumber singleGain = GetGain(_lv);
         // Steady income per time: capacity over (load time + round trip), times the soldier count.
-        total = capacity / ((capacity / singleGain) + (length / speed) * 2) * count;
+        total = capacity / ((capacity / singleGain) + ((baseLength + maxLength * (_lv - 1) / maxLevel) / speed) * 2) * count;
         return total;
     }
     public int SoldierCount = 0;
@@ -431,6 +431,7 @@ public class CastleInfo {
     public void Respawn() {
         CastlePower.SetNumber(0);
         Level = 0;
+        preBonusLv = 0;
         GetTimeLock();
         CurManagerSID = 0;
         curTime = 0f;

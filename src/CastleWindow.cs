@@ -357,7 +357,7 @@ public class CastleWindow : UpgradeWindow<CastleWindow>
     }
     
     /// <summary>
-    /// Grants a free level after the rewarded video, then hides or refreshes the free upgrade
+    /// Grants the free levels after the rewarded video, then hides or refreshes the free upgrade
     /// button for the new state.
     /// </summary>
     protected override void SuccessAD() {

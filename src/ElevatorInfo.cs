@@ -145,7 +145,7 @@ public class ElevatorInfo
         path = _path;
         // The sampling runs only once per instance: later calls reuse the cached times, so a
         // different path passed in later will not resample them.
-        if (timesList.Count < num)
+        if (timesList.Count == 0)
             for (int i = 0; i < path.bezierPath.NumPoints; i += skip)
             {
                 // Keeps every third Bezier anchor as a normalised 0..1 time on the path; index 0
@@ -279,7 +279,7 @@ public class ElevatorInfo
         // the stats untouched.
         if (Singleton<CurrencyMgr>.Instance.MinusCoin(refArea.WorldID, CountCost(num)))
         {
-            Level += num;
+            Level += Mathf.Min(num, maxLevel - Level);
             SetData();
             // This must be counted before CheckBonusLv moves preBonusLv forward, or the new
             // thresholds would not be counted.

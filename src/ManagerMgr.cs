@@ -158,10 +158,10 @@ public class ManagerInfo
             case ManagerState.Idle:
                 break;
             case ManagerState.Use:
-                // Sends the skill-ended message once, on the frame the active time runs out;
-                // CoolDown is not rechecked here.
+                // Sends the skill-ended message once, on the frame the active time runs out, even
+                // when the cooldown has also run out since the last frame.
                 SetState();
-                if (state == ManagerState.CoolDown)
+                if (state != ManagerState.Use)
                 {
                     Send.SendMsg(SendType.UseManagerSkill, areaID, post, Sid, false);
                 }

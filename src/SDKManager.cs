@@ -21,7 +21,8 @@ public class SDKManager : MonoBehaviour
     {
         if (instance == null)
         {
-            instance = new SDKManager();
+            // Awake sets instance; the prefab carries the ad channel and the back key's settings.
+            Instantiate(Resources.Load<GameObject>("SDKManager"));
         }
         return instance;
     }

@@ -83,6 +83,10 @@ public class ManagerTests : GameTest
         Assert.Equal(1, carrier.mgrSpeedFactor);
         Assert.True(Click(Carrier + Cur + "Skill"));
         Assert.Equal(2, carrier.mgrSpeedFactor);
+        // Away past both the skill and its cooldown: the effect still ends.
+        ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Elevator).GetManagerInfo(1).LastUseTime -= 3600;
+        Engine.Run(1.1f);
+        Assert.Equal(1, carrier.mgrSpeedFactor);
     }
 
     [Fact]

@@ -79,7 +79,7 @@ public class MapTests : GameTest
         Assert.Equal(4, CastleMgr.Instance.GetCastleList(1001).Count);
         Assert.Equal(1, CastleMgr.Instance.GetCastleInfo(1001, 1).CurManagerSID);
         Assert.Equal(1, ElevatorMgr.Instance.GetInfo(1001).CurManagerSID);
-        Assert.Equal("0.1/s", IdleCash);
+        Assert.Equal("0.17/s", IdleCash);
         Assert.Empty(errors);
     }
 
@@ -145,6 +145,14 @@ public class MapTests : GameTest
         GameObject.Find("SDKManager").SendMessage("onAdClick", null);
         Assert.Equal(coins + 3 * reward, Coins.Number, 3);
         Assert.Null(GameObject.Find("Win_OfflineWindow"));
+
+        // A boost that outlasts the hour away, with 5 minutes of doubled ad time: each second is paid once.
+        BoostMgr.Instance.AddTime(BoostType.Boost_x2, 3 * 3600);
+        AdRewardMgr.Instance.GetRvTime(1001).AddTime();
+        Restart(1001, 1);
+        offline = OfflineMgr.Instance.GetAreaOffline(1001);
+        double units = offline.OffLineReward.Number / OfflineMgr.Instance.GetBaseOfflineIncom(1001).Number;
+        Assert.InRange(units - 2 * offline.OffLineTime, 590, 600.01);
         Assert.Empty(errors);
     }
 
@@ -154,6 +162,8 @@ public class MapTests : GameTest
         PlayerPrefs.SetInt("TimeLock_1001_3", 0);
         Start("100000");
         ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Castle).Hire(true, 1);
+        CastleMgr.Instance.GetCastleInfo(1001, 1).LevelUp(4);
+        Click("Win_BigUpgradeWindow/imgBG/buttons/btnCollect");
         double coins = Coins.Number;
         Click("Win_MainWindow/Btn_Map");
         Click("Win_MapWindow/Prestige/btnPrestige");
@@ -163,15 +173,19 @@ public class MapTests : GameTest
         AreaInfo area = AreaMgr.Instance.GetAreaInfo(1001);
         Assert.Equal(1, area.RespawnCount);
         Assert.Equal(coins - 10000, Coins.Number);
-        Assert.Equal(20, CurrencyMgr.Instance.SuperCash.Number);
+        Assert.Equal(25, CurrencyMgr.Instance.SuperCash.Number);
         Assert.Equal(2, area.factor);
         Assert.Empty(CastleMgr.Instance.GetCastleList(1001));
         Assert.Equal(0, CastleMgr.Instance.GetCastleInfo(1001, 1).CurManagerSID);
         Assert.Equal(0, ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Castle).ManagerCount);
         Assert.True(CastleMgr.Instance.GetCastleInfo(1001, 3).TimeLock);
+        Assert.Equal(TimeLockState.Idle, BuildTimeMgr.Instance.GetInfo(1001, 3).timeLockState);
         Engine.Run(20);
         Assert.NotNull(GameObject.Find("Win_MainWindow"));
         Assert.Null(GameObject.Find("Win_RespawnWindow"));
+        // The milestone at level 5 is paid again in the new run.
+        CastleMgr.Instance.GetCastleInfo(1001, 1).LevelUp(5);
+        Assert.NotNull(GameObject.Find("Win_BigUpgradeWindow"));
         Assert.Empty(errors);
     }
 }

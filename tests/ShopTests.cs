@@ -57,6 +57,7 @@ public class ShopTests : GameTest
     [Fact]
     public void BoughtCashItemPaysItsHoursOfIncome()
     {
+        PlayerPrefs.SetInt("CashBackpack_1001", 1);
         OpenShop(100);
         Click("SceneCanvas(Clone)/Castle/CastleUI(Clone)/Unlock/Button/btn_1");
         Click("Win_ShopWindow/Cash/panel/Cash(Clone)/btnBuy");
@@ -65,12 +66,13 @@ public class ShopTests : GameTest
         WindowMgr.Instance.OpenWindow<BoostWindow>();
         Click("Win_BoostWindow/Panel/Backpack/panel/cash/item(Clone)");
         Engine.Run(0.5f);
+        Click("Win_BoostWindow/Tip/imgBG/Count/btnAdd");
 
         BigNumber coins = CurrencyMgr.Instance.GetCoinInfo(1000).curCoin;
         double before = coins.Number, income = CashItemMgr.Instance.GetBaseIncome().Number * 43200;
         Click("Win_BoostWindow/Tip/imgBG/btnClick");
         Assert.True(income > 1000);
-        Assert.Equal(before + income, coins.Number, 3);
+        Assert.Equal(before + 2 * income, coins.Number, 3);
         Assert.Equal(0, CashItemMgr.Instance.GetCashInfo(1001).CashBackpack);
     }
 

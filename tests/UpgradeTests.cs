@@ -58,7 +58,7 @@ public class UpgradeTests : GameTest
     }
 
     [Fact]
-    public void UnaffordableUpgradePaysNothingAndLaterOffersTheFreeLevelThroughTheAd()
+    public void UnaffordableUpgradePaysNothingAndLaterOffersTheFreeLevelsThroughTheAd()
     {
         OpenCastle(0);
         Assert.False(Click("Win_CastleWindow/imgBG/btnUpgrade"));
@@ -66,11 +66,13 @@ public class UpgradeTests : GameTest
 
         Engine.Run(21);
         double before = Coins;
+        int free = castle.GetFreeLevelUpCount();
+        Assert.True(free > 1);
         Assert.True(Click("Win_CastleWindow/imgBG/btnUpgrade"));
         AdWatched();
 
         Assert.Equal(before, Coins);
-        Assert.Equal(2, castle.Level);
+        Assert.Equal(1 + free, castle.Level);
         Assert.Empty(errors.FindAll(e => !e.Contains("开始作战")));
     }
 
