@@ -88,17 +88,16 @@ public class CastleArrayCtrl : SingletonMonoBehavior<CastleArrayCtrl>
     }
 
     /// <summary>
-    /// On an area change every formation is emptied, then reloads its CastleInfo for the new area
-    /// and respawns up to its soldier count. It keeps its old formation points, because RefreshDic
-    /// is only run once, from InitDic.
+    /// On an area change every formation is emptied, then RefreshDic lays it on the new area's
+    /// formation prefab, reloads its CastleInfo and respawns up to its soldier count.
     /// </summary>
     private void AreaChange(params object[] objs)
     {
         foreach (KeyValuePair<int, SoldierArray> item in arrayDic)
         {
             item.Value.Reset();
-            item.Value.SetData();
         }
+        RefreshDic();
     }
 
     private void Update()

@@ -60,6 +60,7 @@ public class ElevatorArrayCtrl : SingletonMonoBehavior<ElevatorArrayCtrl>
             soldierList[i].Remove();
         }
         soldierList.Clear();
+        soldierCount = 0;
         ResetPoint();
     }
 
@@ -79,9 +80,9 @@ public class ElevatorArrayCtrl : SingletonMonoBehavior<ElevatorArrayCtrl>
     }
 
     /// <summary>
-    /// soldierCount is clamped to 0..maxSoldierCount. When every point is taken, the soldier goes
-    /// to the point with the lowest level, and the first such point wins a tie. Merge then lowers
-    /// the count again when the soldier lands on a point that already has one.
+    /// soldierCount is clamped to 0..maxSoldierCount, so it counts the points in use. When every
+    /// point is taken, the soldier goes to the point with the lowest level, and the first such
+    /// point wins a tie; it merges there on arrival and adds nothing to the count.
     /// </summary>
     private void AddSoldier(SoldierMoveProxy _soldier, float time)
     {
@@ -132,7 +133,6 @@ public class ElevatorArrayCtrl : SingletonMonoBehavior<ElevatorArrayCtrl>
         }
         else
         {// 已有士兵 合并
-            soldierCount--;
             _soldier.Remove();
             oldSoldier.Merge();
         }

@@ -26,12 +26,12 @@ public class SoldierArray
 
     /// <summary>
     /// Points are numbered from 1, so pointID 0 can mean "no castle point" in SoldierMoveProxy.
-    /// Each call adds points again until the cap is reached, so a second call adds nothing once 5
-    /// exist.
+    /// Each call replaces the points with the given ones, up to the cap of 5.
     /// </summary>
     public void SetModel(Transform _spawn, List<Transform> _list)
     {
         spwan = _spawn;
+        pointList.Clear();
         for (int i = 0; i < _list.Count; i++)
         {
             if (pointList.Count < maxSoldierCount)
@@ -52,14 +52,14 @@ public class SoldierArray
     }
 
     /// <summary>
-    /// Only the shortfall against soldierList is added. Soldiers still in unreadyList are not
-    /// counted, so calling this while they walk spawns extra soldiers, and those extras merge.
+    /// Only the shortfall against soldierList and the soldiers still walking in unreadyList is
+    /// added.
     /// </summary>
     public void RefreshCount()
     {
         if (castleInfo != null && castleInfo.IsUnlock())
         {
-            int count = castleInfo.SoldierCount - soldierList.Count;
+            int count = castleInfo.SoldierCount - soldierList.Count - unreadyList.Count;
             if (count > 0)
             {
                 Add(count);

@@ -13,6 +13,7 @@ public class CoreLoopTests : GameTest
     static bool Click(string path) => GameObject.Find(path).GetComponent<Button>().Click();
     static CastleInfo Castle(int id) => CastleMgr.Instance.GetCastleInfo(1001, id);
     static double Coins => CurrencyMgr.Instance.GetCoinInfo(1000).curCoin.Number;
+    static int Active(string name) => Engine.Roots.Count(r => r.activeSelf && r.name == name);
 
     [Fact]
     public void TrainButtonAddsPowerAndASoldierInTheFormation()
@@ -31,6 +32,34 @@ public class CoreLoopTests : GameTest
         Assert.Single(Engine.Roots, r => r.activeSelf && r.GetComponent<SoldierMoveProxy>() != null
             && Vector3.Distance(r.transform.position, point) < 0.01f);
         Assert.NotNull(GameObject.Find(Train));
+    }
+
+    [Fact]
+    public void ASoldierStillWalkingToItsPointCountsWhenTheCastleRecountsItsSoldiers()
+    {
+        StartGame();
+        Click(Unlock);
+        CastleInfo castle = Castle(1);
+        Click(Train);
+        Engine.Run((float)castle.maxTime + 0.3f);
+        // What the carrier's Load does: the castle recounts its soldiers from the power left.
+        castle.MinusCoin(new BigNumber(0));
+        Engine.Run(2);
+
+        Assert.Equal(1, Active("soldier_1_rig(Clone)"));
+    }
+
+    [Fact]
+    public void FifteenSoldiersOnTheCarriersTenPointsMeetElevenDefenders()
+    {
+        PlayerPrefs.SetInt("TutorialIndex", 8);
+        for (int c = 1; c <= 4; c++) PlayerPrefs.SetInt("AreaCastle_1001_" + c, 1);
+        for (int c = 1; c <= 3; c++) PlayerPrefs.SetString("CastlePower_1001_" + c, "1000000");
+        StartGame();
+        Engine.Run(38);
+
+        Assert.Equal(10, Active("soldier_1_rig(Clone)"));
+        Assert.Equal(11, Active("enemy_1_rig(Clone)"));
     }
 
     [Fact]

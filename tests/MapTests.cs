@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -81,6 +82,31 @@ public class MapTests : GameTest
         Assert.Equal(1, ElevatorMgr.Instance.GetInfo(1001).CurManagerSID);
         Assert.Equal("0.1/s", IdleCash);
         Assert.Empty(errors);
+    }
+
+    /// <summary>
+    /// The change to 1002 comes while 1001's carrier holds five soldiers.
+    /// </summary>
+    [Fact]
+    public void AfterAnAreaChangeSoldiersUseItsFormationAndTheCarrierCountsOnlyItsSoldiers()
+    {
+        PlayerPrefs.SetString("CastlePower_1001_1", "1000000");
+        Start("100000");
+        Engine.Run(8);
+        Assert.Equal(5, ElevatorArrayCtrl.Instance.soldierCount);
+        UnlockAndChangeTo1002();
+        Transform formation = Engine.Roots.First(r => r.name == "1002(Clone)").transform;
+        formation.position = new Vector3(0, 0, 50);
+        Click("CastleUI(Clone)/Unlock/Button/btn_1");
+        Click("CastleUI(Clone)/btnClick");
+        Engine.Run(5);
+        Vector3 point = formation.Find("1/List/p0").position;
+        Assert.Single(Engine.Roots, r => r.activeSelf && r.name == "soldier_1_rig(Clone)" && r.transform.position == point);
+
+        Engine.Run(7);
+        // The carrier and its one soldier meet two defenders.
+        Assert.Equal(2, Engine.Roots.Count(r => r.activeSelf && r.name == "enemy_1_rig(Clone)"));
+        Assert.All(errors, e => Assert.Contains("开始作战", e));
     }
 
     [Fact]
