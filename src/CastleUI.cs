@@ -302,8 +302,8 @@ public class CastleUI
             imgMgrTime.gameObject.SetActive(mgrInfo.state != ManagerState.Idle);
             txtMgrTime.text = mgrInfo.GetTimeDesc();
         }
-        // Only a widget that holds a build timer takes the flag and clears it.
-        if (SDKManager.GetInstance().unlock && buildTimeInfo != null)
+        // Only the widget of the castle that owns the build timer takes the flag and clears it.
+        if (SDKManager.GetInstance().unlock && buildTimeInfo != null && buildTimeInfo.castleID == castleID)
         {
             SuccessAD();
             SDKManager.GetInstance().unlock = false;

@@ -104,7 +104,10 @@ public class CastleWindow : UpgradeWindow<CastleWindow>
 
     private void GoldChange(params object[] objs)
     {
+        GetCanLvUpCount();
+        RefreshInfo();
         RefreshCost();
+        RefreshCashBonus();
         // The unlock panel only needs refreshing while the castle is still locked.
         if (!castleInfo.IsUnlock()) {
             RefreshUnlock();
@@ -263,7 +266,7 @@ public class CastleWindow : UpgradeWindow<CastleWindow>
 
     /// <summary>
     /// When unaffordable, NotEnough is scheduled to run after 20 seconds, re-enabling the button
-    /// and relabelling it as a free upgrade.
+    /// and relabelling it as a free upgrade; affording the upgrade or max level cancels it.
     /// </summary>
     private void RefreshCost()
     {
@@ -277,11 +280,11 @@ public class CastleWindow : UpgradeWindow<CastleWindow>
         imgLock.gameObject.SetActive(!enough);
 
         Util.SetText(Util.GetChildControl<Text>(btnUpgrade.gameObject, "Text"), isMax ? "Max" : "Upgrade");
-        if(enough) {
+        if(enough || isMax) {
             btnUpgrade.enabled = enough;
-        }else {
-            // Each refresh while short of gold schedules another call; earlier pending calls are
-            // not cancelled.
+            CancelInvoke("NotEnough");
+        }else if (!IsInvoking("NotEnough")) {
+            // One call is pending at a time while short of gold.
             Invoke("NotEnough", 20);
         }
     }

@@ -61,7 +61,10 @@ public class ElevatorWindow : UpgradeWindow<ElevatorWindow> {
     }
 
     void GoldChange(params object[] objs) {
+        GetCanLvUpCount();
+        RefreshInfo();
         RefreshCost();
+        RefreshCashBonus();
     }
 
     void ShowSuperCashFly(params object[] objs) {

@@ -19,6 +19,10 @@ public class LangProxy : MonoBehaviour {
     }
 
     void OnLangChange(params object[] objs) {
-        txt.SetText(string.IsNullOrEmpty(key) ? langKey : key);
+        txt.SetText(string.IsNullOrEmpty(key) ? langKey : key, this.objs);
+    }
+
+    void OnDestroy() {
+        Send.UnregisterMsg(SendType.LangChange, OnLangChange);
     }
 }

@@ -75,8 +75,9 @@ public class ManagerPanel : MonoBehaviour
         }
         RefreshList();
         RefreshCost();
-        // Listeners are added on every SetPost but removed only in OnDisable. Calling SetPost
-        // again while the panel stays enabled adds a second set of listeners.
+        // Listeners are added on every SetPost and removed in OnDisable; the ones of an earlier
+        // SetPost while the panel stays enabled are removed first.
+        ClearMsg();
         InitMsg();
     }
 
@@ -105,12 +106,13 @@ public class ManagerPanel : MonoBehaviour
 
     private void AssignedManager(object[] objs)
     {
-        // Only the castle ID from the payload is used, and it is treated as the new current
-        // manager SID.
+        // The payload is the post, the new manager SID and the castle ID (0 for the carrier);
+        // only an assignment to this panel's post and castle is shown.
         ManagerPost post =(ManagerPost)objs[0];
-        int castleID = (int)objs[1];
-        int newSid = (int)objs[2];
-        RefreshCurInfo(castleID);
+        int newSid = (int)objs[1];
+        int castleID = (int)objs[2];
+        if (post == curPost && castleID == curCastleID)
+            RefreshCurInfo(newSid);
     }
 
 

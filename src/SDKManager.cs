@@ -558,6 +558,11 @@ public class SDKManager : MonoBehaviour
             GameObject.Find("Win_CastleWindow").GetComponent<CastleWindow>().LevelUp();
             VideoSta = "";
         }
+        if (VideoSta == "出售经理")
+        {
+            GameObject.Find("Win_SaleManagerWindow").GetComponent<SaleManagerWindow>().SuccessAD();
+            VideoSta = "";
+        }
     }
     public void onShowMsg(System.Object obj)
     {

@@ -68,11 +68,12 @@ public class SaleManagerWindow : BaseWindowWrapper<SaleManagerWindow>
     private void OnFullClick()
     {
         SoundMgr.Instance.PlaySound("click");
-        // The full-price sale runs straight away, before any ad is shown.
-        SuccessAD();
+        // The full-price sale runs in SuccessAD, once the rewarded ad has been watched.
+        SDKManager.GetInstance().VideoSta = "出售经理";
+        SDKManager.GetInstance().AdShowRequest_Unity(5, 3001);
     }
 
-    private void SuccessAD()
+    public void SuccessAD()
     {
         Sale(true);
         Send.SendMsg(SendType.CheckAD);

@@ -147,6 +147,7 @@ public class ShopBoostPanel : MonoBehaviour
 			if (offsetTime<=0)
             {
 				BoostShopMgr.Instance.RefreshLimitBoostTime();
+				nextRefreshTime = BoostShopMgr.Instance.GetRefreshTime();
 				RefreshLimitList();
 			}
 		    this.RefreshTime();

@@ -48,9 +48,9 @@ public class ExpeditionSignTests : GameTest
     /// <summary>
     /// Starts with castles 1 and 2 ours, 1000 coins and castle 3, build-locked for 600 s, neutral.
     /// </summary>
-    BuildTimeInfo StartAtBuildLock()
+    BuildTimeInfo StartAtBuildLock(int castle1Level = 1)
     {
-        PlayerPrefs.SetInt("AreaCastle_1001_1", 1);
+        PlayerPrefs.SetInt("AreaCastle_1001_1", castle1Level);
         PlayerPrefs.SetInt("AreaCastle_1001_2", 1);
         PlayerPrefs.SetInt("1001_2", 1);
         PlayerPrefs.SetInt("1001_3", 1);
@@ -91,6 +91,17 @@ public class ExpeditionSignTests : GameTest
         Click(LockBtn);
         Assert.Equal(1, CastleMgr.Instance.GetCastleInfo(1001, 3).Level);
         Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void BuildTimeLockAdRelabelsTheSkipCostAfterCastle1WasUnlockedInThisRun()
+    {
+        StartAtBuildLock(0);
+        Click(LockBtn);
+        Click(LockBtn);
+        Assert.Equal("10", GameObject.Find("CastleUI(Clone)/Unlock/Button/btn_2/Text").GetComponent<Text>().text);
+        WatchLockAd();
+        Assert.Equal("5", GameObject.Find("CastleUI(Clone)/Unlock/Button/btn_2/Text").GetComponent<Text>().text);
     }
 
     [Fact]

@@ -85,22 +85,53 @@ public class ManagerTests : GameTest
         Assert.Equal(2, carrier.mgrSpeedFactor);
     }
 
-    [Fact]
-    public void SaleReturnsCoinsAndEmptiesTheSlot()
+    /// <summary>Hires castle 1's manager for its 50 coins, unassigns it and opens its sale window.</summary>
+    MgrPostInfo OpenSale()
     {
         OpenCastle(50);
         Click(Castle + "btnHire");
-        MgrPostInfo post = ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Castle);
-
         Assert.True(Click(Castle + Cur + "btnAssign"));
         Assert.Equal(0, castle.CurManagerSID);
         Engine.Step(0.1f);
         Assert.True(Click(Castle + "scroll/panel/list/manager(Clone)/btnSale"));
         Engine.Step(0.1f);
+        return ManagerMgr.Instance.GetPostInfo(1001, ManagerPost.Castle);
+    }
+
+    [Fact]
+    public void SaleReturnsCoinsAndEmptiesTheSlot()
+    {
+        MgrPostInfo post = OpenSale();
         Assert.True(Click("Win_SaleManagerWindow/imgBG/btnHalf"));
 
         Assert.Equal(25, Coins.Number);
         Assert.Equal(0, post.GetManagerInfo(1).Index);
         Assert.Empty(post.canUseList);
+    }
+
+    [Fact]
+    public void FullPriceSaleWaitsForTheAd()
+    {
+        MgrPostInfo post = OpenSale();
+        Assert.True(Click("Win_SaleManagerWindow/imgBG/btnFull"));
+        Assert.Single(post.canUseList);
+
+        GameObject.Find("SDKManager").SendMessage("onAdClick", null);
+        Assert.Equal(50, Coins.Number);
+        Assert.Empty(post.canUseList);
+    }
+
+    [Fact]
+    public void ReopenedPanelHiresOnceAndShowsOnlyItsOwnAssignments()
+    {
+        OpenCastle(200);
+        CastleWindow.Instance.OpenWindow(1);
+        Assert.True(Click(Castle + "btnHire"));
+        Assert.Equal(150, Coins.Number);
+
+        Click(Castle + Cur + "btnAssign");
+        WindowMgr.Instance.OpenWindow<ElevatorWindow>();
+        Assert.True(Click(Carrier + "btnHire"));
+        Assert.Null(GameObject.Find(Castle + "scroll/panel/Cur/curManager"));
     }
 }

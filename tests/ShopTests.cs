@@ -94,6 +94,8 @@ public class ShopTests : GameTest
         Engine.Run(1.1f);
         Assert.False(slot.SellOut);
         Assert.True(buy.activeSelf);
+        TimeSpan left = TimeSpan.Parse(GameObject.Find("Win_ShopWindow/Boost/LimitTime/txtTime").GetComponent<Text>().text);
+        Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now - left).TotalSeconds, -2, 2);
     }
 
     [Fact]

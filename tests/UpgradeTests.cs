@@ -75,6 +75,29 @@ public class UpgradeTests : GameTest
     }
 
     [Fact]
+    public void UpgradeAffordedLaterStaysAPaidUpgrade()
+    {
+        OpenCastle(0);
+        CurrencyMgr.Instance.AddCoin(1000, new BigNumber(100));
+        Engine.Run(21);
+        Assert.Equal("Upgrade", Text("Win_CastleWindow/imgBG/btnUpgrade/Text"));
+    }
+
+    [Theory]
+    [InlineData("fortress_1", "Win_CastleWindow")]
+    [InlineData("flagModel(Clone)", "Win_ElevatorWindow")]
+    public void MaxStepFollowsTheGold(string model, string window)
+    {
+        OpenCastle(100);
+        GameObject.Find(model).SendMessage("OnMouseDown");
+        Click(window + "/imgBG/Level/Max");
+        CurrencyMgr.Instance.AddCoin(1000, new BigNumber(1000));
+        string[] shown = { Text(window + "/imgBG/txtLvUpCount"), Text(window + "/imgBG/btnUpgrade/txtCost") };
+        Click(window + "/imgBG/Level/Max");
+        Assert.Equal(new[] { Text(window + "/imgBG/txtLvUpCount"), Text(window + "/imgBG/btnUpgrade/txtCost") }, shown);
+    }
+
+    [Fact]
     public void MilestoneRewardPaysSuperCashPlainlyAndThreefoldAfterTheAd()
     {
         OpenCastle(1000);
