@@ -139,6 +139,7 @@ public class BoostTip : SingletonMonoBehavior<BoostTip>
         // Starting from scale zero lets the popup grow in; tweener stays set until the tween
         // completes, blocking clicks and close.
         imgBG.transform.localScale = Vector3.zero;
+        if (tweener != null) tweener.Kill();
 
         tweener = imgBG.transform.DOScale(Vector3.one, 0.25f)
             .SetEase(Ease.OutBack)

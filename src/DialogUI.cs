@@ -50,6 +50,8 @@ public class DialogUI
         Util.SetPosY(txtDesc.transform, textPosY);
         Util.SetText(txtDesc, desc);
         ToolMgr.SetSprite(imgBG, bgStr, "UI", false);
+        // The previous bubble's tween and countdown end here, so they cannot hide this one.
+        Reset();
         // Scale starts at zero so the pop-in tween grows from nothing.
         imgBG.transform.localScale = Vector3.zero;
         imgBG.gameObject.SetActive(true);
@@ -61,11 +63,13 @@ public class DialogUI
 
     public void Reset()
     {
-        // Killing the tween stops a pending OnComplete from restarting the countdown.
+        // Killing the tween stops a pending OnComplete from restarting the countdown; a running
+        // countdown is dropped too.
         if (null != tweener)
         {
             tweener.Kill();
         }
+        curTime = 0;
         imgBG.gameObject.SetActive(false);
     }
 }

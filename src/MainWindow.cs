@@ -185,8 +185,8 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
         this.coinEffect.transform.SetSiblingIndex(transform.GetChild(transform.childCount - 1).GetSiblingIndex());
         this.coinEffect.transform.localScale = Vector3.one;
         this.coinEffect.gameObject.SetActive(true);
-        // Each call starts a new delay without stopping the old one, so an earlier timer can hide
-        // an effect started later.
+        // A new effect stops the old delay, so only the latest timer hides the effect.
+        if (coDelay != null) StopCoroutine(coDelay);
         coDelay = StartCoroutine(Delay());
     }
 
@@ -314,10 +314,9 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
     Vector2 offsetBtnVip = new Vector2(-250, 0);
     void RefreshVipBtn()
     {
-        // Any running slide is killed first without completing, so an interrupted slide does not
-        // run its callback.
+        // Any running slide is completed first, so the button ends enabled in place or hidden.
         if (tweenerVip != null)
-            tweenerVip.Kill(false);
+            tweenerVip.Kill(true);
         VipRewardInfo info = Singleton<VipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreadID);
         if (info != null)
         {
@@ -341,8 +340,7 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
                 {
                     rectBtnVip.anchoredPosition = posBtnVip;
                     btnVip.enabled = false;
-                    // The object is only hidden when the slide-out completes. If a new refresh
-                    // kills the tween first, the button stays active but disabled.
+                    // The object is only hidden when the slide-out completes.
                     tweenerVip = rectBtnVip.DOAnchorPos(posBtnVip + offsetBtnVip, 0.25f).SetEase(Ease.Linear).OnComplete(() => { btnVip.gameObject.SetActive(false); tweenerVip = null; });
                 }
             }

@@ -105,6 +105,7 @@ public class ShopTip : SingletonMonoBehavior<ShopTip>
         // Grows from zero to full size over 0.25 s. Clearing tweener on completion unblocks
         // clicks.
         imgBG.transform.localScale = Vector3.zero;
+        if (tweener != null) tweener.Kill();
         tweener = imgBG.transform.DOScale(Vector3.one, 0.25f).SetEase(Ease.Linear).OnComplete(() =>
         {
             tweener = null;
