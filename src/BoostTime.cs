@@ -33,7 +33,7 @@ public class BoostTime
         }
     }
 
-    public long OffestTime = 0;
+    public long OffsetTime = 0;
     public float multiple = 1f;
     public string iconStr;
     float curTime = 0f;
@@ -84,7 +84,7 @@ public class BoostTime
             LastTime = TimeMgr.GetTimeStamp(true);
         }
         TotalTime += addTime;
-        OffestTime = TotalTime - curTime;
+        OffsetTime = TotalTime - curTime;
         inUse = true;
         Singleton<BoostMgr>.Instance.GetTotalMul();
     }
@@ -105,8 +105,8 @@ public class BoostTime
             }
         }
         // Negative once expired.
-        OffestTime = TotalTime - TimeMgr.GetTimeStamp(true);
-        Send.SendMsg(SendType.BoostTime, type, OffestTime, multiple);
+        OffsetTime = TotalTime - TimeMgr.GetTimeStamp(true);
+        Send.SendMsg(SendType.BoostTime, type, OffsetTime, multiple);
 
 
     }

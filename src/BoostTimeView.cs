@@ -78,7 +78,7 @@ public class BoostTimeView
         imgLock.gameObject.SetActive(!isUse);
         if (isUse)
         {
-            ts = TimeSpan.FromSeconds(boostTime.OffestTime);
+            ts = TimeSpan.FromSeconds(boostTime.OffsetTime);
             // Whole days are folded into the hours so the clock never wraps, e.g. 1 day 2 h 3 min
             // 4 s shows 26:03:04.
             txtTime.text = ts.Hours + 24 * ts.Days + ":" + ts.ToString(@"mm\:ss");

@@ -289,7 +289,7 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
         boostTime = Singleton<BoostMgr>.Instance.minBoostTime;
         if (boostTime != null)
         {
-            TimeSpan timeSpan = TimeSpan.FromSeconds(boostTime.OffestTime);
+            TimeSpan timeSpan = TimeSpan.FromSeconds(boostTime.OffsetTime);
             // Days are folded into the hour count so that runs longer than a day are shown in
             // full. For example, 1 day 2 h 5 min 9 s shows "26:05:09".
             txtBoostTime.text = timeSpan.Hours + 24 * timeSpan.Days + ":" + timeSpan.ToString(@"mm\:ss");
