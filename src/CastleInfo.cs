@@ -52,7 +52,7 @@ public class CastleInfo {
     private float difficulty = 1f;
     public int preBonusLv = 0;
     public int nextBonusLv = 0;
-    public int perBouns = 2;
+    public int perBonus = 2;
     private string CUR_MANAGER_SID_KEY = "CastleCurManagerSID_";
     private ManagerInfo mgrInfo;
     public bool TimeLock = false;
@@ -71,7 +71,7 @@ public class CastleInfo {
         maxLevel = RefCastle.dic[castleID].Count;
         factor = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).factor;
         difficulty = areaCastle.refArea.Difficulty;
-        perBouns = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).GetRefSuperCash().StoreReward;
+        perBonus = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).GetRefSuperCash().StoreReward;
         m_curManagerSID = LocalSave.GetInt(CUR_MANAGER_SID_KEY + addStr);
         SetManager(m_curManagerSID);
         GetTimeLock();
@@ -370,7 +370,7 @@ public class CastleInfo {
         // Must run before CheckBonusLv, which moves preBonusLv past the milestones just reached.
         int bonusCount = CheckBonusCount(Level);
         if (bonusCount > 0) {
-            ADSelectWindow<BigUpgradeWindow>.Instance.OpenWindow(perBouns, bonusCount, 3);
+            ADSelectWindow<BigUpgradeWindow>.Instance.OpenWindow(perBonus, bonusCount, 3);
         }
         CheckBonusLv();
         Send.SendMsg(SendType.RefreshCastleInfo, new object[] { castleID });
@@ -440,7 +440,7 @@ public class CastleInfo {
         InitHP();
         SoldierCount = 0;
         factor = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).factor;
-        perBouns = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).GetRefSuperCash().StoreReward;
+        perBonus = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).GetRefSuperCash().StoreReward;
         SetData();
         if (areaCastle.IsThisArea()) {
             Send.SendMsg(SendType.ResetCastle, areaID);

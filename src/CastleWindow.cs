@@ -347,7 +347,7 @@ public class CastleWindow : UpgradeWindow<CastleWindow>
         int nextCount = castleInfo.CheckBonusCount(lv + lvUpCount);
         nextCount = nextCount == 0 ? 1 : nextCount;
         bool isMax = castleInfo.IsMax();
-        RefreshCashBonusProgress(castleInfo.preBonusLv, curCount, castleInfo.nextBonusLv, nextCount * castleInfo.perBouns, anim,
+        RefreshCashBonusProgress(castleInfo.preBonusLv, curCount, castleInfo.nextBonusLv, nextCount * castleInfo.perBonus, anim,
             isMax);
     }
 

@@ -28,7 +28,7 @@ public class ElevatorInfo
     float difficulty = 1;
     public int preBonusLv = 0;
     public int nextBonusLv = 0;
-    public int perBouns = 2;
+    public int perBonus = 2;
     const string CUR_MANAGER_SID_KEY = "LessorCurManagerSID_";
     private int m_curManagerSID;
     public int CurManagerSID { get => m_curManagerSID; set { m_curManagerSID = value; LocalSave.SetInt(CUR_MANAGER_SID_KEY + areaID, value); } }
@@ -66,7 +66,7 @@ public class ElevatorInfo
         maxLevel = RefElevator.cacheMap.Count;
         factor = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).factor;
         difficulty = refArea.Difficulty;
-        perBouns = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).GetRefSuperCash().LessorReward;
+        perBonus = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).GetRefSuperCash().LessorReward;
 
         m_curManagerSID = LocalSave.GetInt(CUR_MANAGER_SID_KEY + areaID, 0);
         // SetManager calls SetData itself when no manager is set; SetData is still called below so
@@ -286,7 +286,7 @@ public class ElevatorInfo
             var bonusCount = CheckBonusCount(Level);
             if (bonusCount > 0)
             {
-                ADSelectWindow<BigUpgradeWindow>.Instance.OpenWindow(perBouns, bonusCount, 3);
+                ADSelectWindow<BigUpgradeWindow>.Instance.OpenWindow(perBonus, bonusCount, 3);
             }
             CheckBonusLv();
 
@@ -351,7 +351,7 @@ public class ElevatorInfo
         state = ElevatorState.Idle;
 
         factor = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).factor;
-        perBouns = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).GetRefSuperCash().LessorReward;
+        perBonus = Singleton<AreaMgr>.Instance.GetAreaInfo(areaID).GetRefSuperCash().LessorReward;
 
         RefreshStore();
         SetData();

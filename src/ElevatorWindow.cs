@@ -206,12 +206,12 @@ public class ElevatorWindow : UpgradeWindow<ElevatorWindow> {
     void RefreshCashBonus(bool anim = false) {
         int beginLv = elevatorInfo.Level;
         // Bonus progress counts from preBonusLv. A result of zero bonus thresholds is shown as 1,
-        // so the target always shows at least one perBouns.
+        // so the target always shows at least one perBonus.
         int offBonus = beginLv - elevatorInfo.preBonusLv;
         int addBonus = elevatorInfo.CheckBonusCount(beginLv + lvUpCount);
         addBonus = (addBonus == 0) ? 1 : addBonus;
         bool isMax = elevatorInfo.IsMax();
-        RefreshCashBonusProgress(elevatorInfo.preBonusLv, offBonus, elevatorInfo.nextBonusLv, addBonus * elevatorInfo.perBouns, anim, isMax);
+        RefreshCashBonusProgress(elevatorInfo.preBonusLv, offBonus, elevatorInfo.nextBonusLv, addBonus * elevatorInfo.perBonus, anim, isMax);
     }
 
     void Tutorial() {
