@@ -112,16 +112,15 @@ public class AreaOffline
     /// <param name="time"></param>
     private void CountOffLineReward(long time)
     {
-        BigNumber baseIncom = new BigNumber(0);
-        baseIncom = Singleton<OfflineMgr>.Instance.GetBaseOfflineIncom(areaID, false);//读取每秒的收入
+        BigNumber baseIncome = Singleton<OfflineMgr>.Instance.GetBaseOfflineIncom(areaID, false);//读取每秒的收入
         // With no income the method returns before touching OffLineTime or OffLineReward, so
         // earlier values stay.
-        if (baseIncom.Number <= 0) return;
+        if (baseIncome.Number <= 0) return;
 
         //环境数据
         OffLineTime = time;
         //影响因子
-        BigNumber gold = CountBoostIncome(baseIncom, OffLineTime);//计算增益
+        BigNumber gold = CountBoostIncome(baseIncome, OffLineTime);//计算增益
         OffLineReward.SetNumber(gold);
     }
     /// <summary>
@@ -131,7 +130,7 @@ public class AreaOffline
     {
         BigNumber totalIncome = new BigNumber(null, 0);
         Dictionary<float, long> boost = Singleton<BoostMgr>.Instance.GetUseTimeDic();
-        long marketRvTime = Singleton<AdRewardMgr>.Instance.GetRvTime(areaID).GetChange();
+        long rvTimeLeft = Singleton<AdRewardMgr>.Instance.GetRvTime(areaID).GetChange();
         if (boost.Count == 0) //没开启增益，单倍收入
         {
             totalIncome.SetNumber(income * time);
@@ -141,34 +140,34 @@ public class AreaOffline
             while (boost.Count > 0)
             {
                 long itemTime = boost.First().Value;
-                long markItemTiem = time - itemTime;
+                long leftTime = time - itemTime;
                 // Negative leftovers are floored to 0.
-                markItemTiem = (long)Mathf.Clamp(markItemTiem, 0, markItemTiem);
+                leftTime = (long)Mathf.Clamp(leftTime, 0, leftTime);
                 // When a boost outlasts the remaining time the loop stops, and the block after it
                 // pays the rest at the summed rate.
-                if (markItemTiem > 0)
+                if (leftTime > 0)
                 {
                     // While ad-extension time remains the summed multiplier is doubled. That time
                     // is drawn down across entries.
-                    if (marketRvTime != 0) //时间扩展
+                    if (rvTimeLeft != 0) //时间扩展
                     {
-                        if (marketRvTime > itemTime)
+                        if (rvTimeLeft > itemTime)
                         {
                             totalIncome.Add(income * (boost.Keys.Sum() * 2) * itemTime);
-                            marketRvTime -= itemTime;
+                            rvTimeLeft -= itemTime;
                         }
                         else
                         {
-                            totalIncome.Add(income * (boost.Keys.Sum() * 2) * marketRvTime);
-                            totalIncome.Add(income * boost.Keys.Sum() * (itemTime - marketRvTime));
-                            marketRvTime = 0;
+                            totalIncome.Add(income * (boost.Keys.Sum() * 2) * rvTimeLeft);
+                            totalIncome.Add(income * boost.Keys.Sum() * (itemTime - rvTimeLeft));
+                            rvTimeLeft = 0;
                         }
                     }
                     else
                     {
                         totalIncome.Add(income * boost.Keys.Sum() * itemTime);
                     }
-                    time = markItemTiem;
+                    time = leftTime;
                     boost.Remove(boost.First().Key);
                 }
                 else
@@ -177,17 +176,17 @@ public class AreaOffline
             //剩余时间没有增益
             if (boost.Count > 0)
             {
-                if (marketRvTime != 0) //时间扩展
+                if (rvTimeLeft != 0) //时间扩展
                 {
-                    if (marketRvTime > time)
+                    if (rvTimeLeft > time)
                     {
                         totalIncome.Add(income * (boost.Keys.Sum() * 2) * time);
                         time = 0;
                     }
                     else
                     {
-                        totalIncome.Add(income * (boost.Keys.Sum() * 2) * marketRvTime);
-                        totalIncome.Add(income * boost.Keys.Sum() * (time - marketRvTime));
+                        totalIncome.Add(income * (boost.Keys.Sum() * 2) * rvTimeLeft);
+                        totalIncome.Add(income * boost.Keys.Sum() * (time - rvTimeLeft));
                         time = 0;
                     }
                 }
