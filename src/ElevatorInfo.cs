@@ -112,19 +112,19 @@ public class ElevatorInfo
     }
     public void SetMgrFactor()
     {
-        float ua;
-        bool ub;
-        bool uc;
+        float value;
+        bool inUse;
+        bool changed;
         if (mgrInfo == null) return;
-        ua = mgrInfo.refManager.ValueX;
-        ub = mgrInfo.state == ManagerState.Use;
-        uc = ub != managerInUse;
-        managerInUse = ub;
-        mgrSpeedFactor = ub && mgrInfo.skill == ManagerSkill.ElevatorTiersPerSecondsMultiplier ? ua : 1;
-        mgrCapacityFactor = ub && mgrInfo.skill == ManagerSkill.ElevatorCapacityMultiplier ? ua : 1;
-        mgrLoadingSpeedFactor = ub && mgrInfo.skill == ManagerSkill.ElevatorLoadingSpeedPerSecondMultiplier ? ua : 1;
-        mgrCostFactor = ub && mgrInfo.skill == ManagerSkill.ElevatorUpgradeCostReduction ? ua : 1;
-        if (uc)
+        value = mgrInfo.refManager.ValueX;
+        inUse = mgrInfo.state == ManagerState.Use;
+        changed = inUse != managerInUse;
+        managerInUse = inUse;
+        mgrSpeedFactor = inUse && mgrInfo.skill == ManagerSkill.ElevatorTiersPerSecondsMultiplier ? value : 1;
+        mgrCapacityFactor = inUse && mgrInfo.skill == ManagerSkill.ElevatorCapacityMultiplier ? value : 1;
+        mgrLoadingSpeedFactor = inUse && mgrInfo.skill == ManagerSkill.ElevatorLoadingSpeedPerSecondMultiplier ? value : 1;
+        mgrCostFactor = inUse && mgrInfo.skill == ManagerSkill.ElevatorUpgradeCostReduction ? value : 1;
+        if (changed)
             Send.SendMsg(SendType.ElevatorInfoRefresh);
     }
 
@@ -159,21 +159,21 @@ public class ElevatorInfo
     public BigNumber GetCost(int _lv)
     {
         BigNumber ans = new BigNumber();
-        RefElevator re = RefElevator.GetRef(_lv);
+        RefElevator refElevator = RefElevator.GetRef(_lv);
         // A level with no table row gives a zero base value, which is still scaled by difficulty
         // or factor.
-        if (re != null)
-            ans.SetNumber(re.CostNum, re.CostUnits);
+        if (refElevator != null)
+            ans.SetNumber(refElevator.CostNum, refElevator.CostUnits);
         ans.Times(difficulty);
         return ans;
     }
     public BigNumber GetCapacity(int _lv)
     {
         BigNumber ans = new BigNumber();
-        RefElevator re = RefElevator.GetRef(_lv);
-        if (re != null)
+        RefElevator refElevator = RefElevator.GetRef(_lv);
+        if (refElevator != null)
         {
-            ans.SetNumber(re.CapacityNum, re.CapacityUnits);
+            ans.SetNumber(refElevator.CapacityNum, refElevator.CapacityUnits);
         }
         ans.Times(factor);
         return ans;
@@ -181,10 +181,10 @@ public class ElevatorInfo
     public BigNumber GetLoadingSpeed(int _lv)
     {
         BigNumber ans = new BigNumber();
-        RefElevator re = RefElevator.GetRef(_lv);
-        if (re != null)
+        RefElevator refElevator = RefElevator.GetRef(_lv);
+        if (refElevator != null)
         {
-            ans.SetNumber(re.LoadingSpeedNum, re.LoadingSpeedUnits);
+            ans.SetNumber(refElevator.LoadingSpeedNum, refElevator.LoadingSpeedUnits);
         }
         ans.Times(factor);
         return ans;
@@ -192,23 +192,23 @@ public class ElevatorInfo
     public float GetSpeed(int _lv)
     {
         float ans = 1;
-        RefElevator re = RefElevator.GetRef(_lv);
-        if (re != null)
+        RefElevator refElevator = RefElevator.GetRef(_lv);
+        if (refElevator != null)
         {
-            ans = re.Speed;
+            ans = refElevator.Speed;
         }
         return ans;
     }
     public BigNumber TotalGain(int _lv)
     {
         BigNumber ans = new BigNumber();
-        float s = GetSpeed(_lv);
+        float speed = GetSpeed(_lv);
         BigNumber cap = GetCapacity(_lv);
         BigNumber loadingSpd = GetLoadingSpeed(_lv);
         // Throughput per unit time is capacity divided by a round trip: (load time + travel time
-        // over 1 + castle count stops) × 2. For example, cap 100, loadSpd 10, 2 castles, s 0.5
+        // over 1 + castle count stops) × 2. For example, cap 100, loadSpd 10, 2 castles, speed 0.5
         // gives 100 / ((10 + 6) × 2) = 3.125.
-        ans = cap / (((cap / loadingSpd) + ((1 + castleList.Count) / s)) * 2);
+        ans = cap / (((cap / loadingSpd) + ((1 + castleList.Count) / speed)) * 2);
         return ans;
     }
     public void SetTotalTransport()
@@ -401,8 +401,8 @@ public class ElevatorInfo
                 {
                     if (isTutorial)
                     {
-                        int t = Singleton<CastleMgr>.Instance.GetCastleInfo(areaID, 1).SoldierCount;
-                        if (t > 0)
+                        int soldierCount = Singleton<CastleMgr>.Instance.GetCastleInfo(areaID, 1).SoldierCount;
+                        if (soldierCount > 0)
                         {
                             isTutorial = false;
                         }

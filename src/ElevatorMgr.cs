@@ -110,9 +110,9 @@ public class ElevatorMgr : Singleton<ElevatorMgr>
 
     void InitDic()
     {
-        foreach (var re in RefArea.cacheMap.Values)
+        foreach (var refArea in RefArea.cacheMap.Values)
         {
-            infoDic.Add(re.AreaID, new ElevatorInfo(re));
+            infoDic.Add(refArea.AreaID, new ElevatorInfo(refArea));
         }
     }
 
@@ -147,13 +147,13 @@ public class ElevatorMgr : Singleton<ElevatorMgr>
     }
     public float GetSpeed(int areaID)
     {
-        float defY = 0.5f;
+        float speed = 0.5f;
         float tmpU = 6.5f;        
         if (infoDic.ContainsKey(areaID))
         {
-            defY = infoDic[areaID].GetSpeed() ;
+            speed = infoDic[areaID].GetSpeed() ;
         }
         // Converts the per-step speed to a per-second speed; for example, 0.5 / 0.02 = 25.
-        return defY / Time.fixedDeltaTime;
+        return speed / Time.fixedDeltaTime;
     }
 }
