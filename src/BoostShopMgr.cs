@@ -210,9 +210,9 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
     /// </summary>
     public void RefreshLimitBoostTime()
     {
-        int currentDay = 0;
-        currentDay = DateTime.Now.Date.Subtract(Convert.ToDateTime(LastRefreshBoostTime)).Days;
-        if (currentDay >= 1)
+        int passedDays = 0;
+        passedDays = DateTime.Now.Date.Subtract(Convert.ToDateTime(LastRefreshBoostTime)).Days;
+        if (passedDays >= 1)
         {
             LastRefreshBoostTime = DateTime.Now.Date.ToString();
             RandomLimitBoost();
@@ -221,7 +221,7 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
 
     public void RandomLimitBoost()
     {
-        int index;
+        int boostID;
         RefShopBoost refShopBoost = null;
         for (int i = 0; i < limitBoostList.Count; i++)
         {
@@ -231,12 +231,12 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
             do
             {
                 refShopBoost = RefShopBoost.GetRef(totalLimitBoostList[UnityEngine.Random.Range(0, totalLimitBoostList.Count)]);
-                index = refShopBoost.BoostID;
+                boostID = refShopBoost.BoostID;
 
                 repeated = false;
                 for (int j = 0; j < limitBoostList.Count; j++)
                 {
-                    if (index == limitBoostList[j].BoostIndex)
+                    if (boostID == limitBoostList[j].BoostIndex)
                     {
                         repeated = true;
                         break;
@@ -244,7 +244,7 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
                 }
             } while (repeated);
 
-            limitBoostList[i].BoostIndex = index;
+            limitBoostList[i].BoostIndex = boostID;
             // For Limit entries Param is the price, cast to int.
             limitBoostList[i].Cost = (int)refShopBoost.Param;
             limitBoostList[i].SellOut = false;

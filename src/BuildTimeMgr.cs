@@ -38,11 +38,11 @@ public class BuildTimeMgr : Singleton<BuildTimeMgr>
     {
         foreach (KeyValuePair<int, RefArea> item in RefArea.cacheMap)
         {
-            int areadID = item.Key;
-            infoDic.Add(areadID, new List<BuildTimeInfo>());
-            foreach (KeyValuePair<int, RefBuildTime> item2 in RefBuildTime.cacheMap)
+            int areaID = item.Key;
+            infoDic.Add(areaID, new List<BuildTimeInfo>());
+            foreach (KeyValuePair<int, RefBuildTime> buildTimeItem in RefBuildTime.cacheMap)
             {
-                infoDic[areadID].Add(new BuildTimeInfo(item.Value, item2.Value));
+                infoDic[areaID].Add(new BuildTimeInfo(item.Value, buildTimeItem.Value));
             }
         }
     }

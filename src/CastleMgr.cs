@@ -100,10 +100,10 @@ public class CastleMgr : Singleton<CastleMgr> {
     /// </summary>
     public int GetWeaponID(int areaID, int castleID) {
         int result = 0;
-        int tem = castleID;
-        while(tem > 5) {
+        int rest = castleID;
+        while(rest > 5) {
             result += 1;
-            tem -= 5;
+            rest -= 5;
         }
         return result;
     }

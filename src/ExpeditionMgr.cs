@@ -128,14 +128,14 @@ public class ExpeditionMgr : Singleton<ExpeditionMgr>
 
     public void RandomRare()
     {
-        Dictionary<int, float> tmpDic = new Dictionary<int, float>();
-        foreach (var re in RefExpedition.cacheMap)
+        Dictionary<int, float> probabilityDic = new Dictionary<int, float>();
+        foreach (var item in RefExpedition.cacheMap)
         {
-            tmpDic.Add(re.Key, re.Value.Probability);
+            probabilityDic.Add(item.Key, item.Value.Probability);
         }
-        if (tmpDic.Count <= 0)
+        if (probabilityDic.Count <= 0)
             return;
-        float max = tmpDic.Values.Sum();
+        float max = probabilityDic.Values.Sum();
         for (int i = 0; i < infoList.Count; i++)
         {
             if (infoList[i].Rarity == 0)
@@ -143,13 +143,13 @@ public class ExpeditionMgr : Singleton<ExpeditionMgr>
                 // Weighted draw: probabilities are scaled by 100 into an integer range, and the
                 // last key whose running sum was still below the roll is chosen. This depends on
                 // the order the dictionary enumerates in.
-                float ransum = ToolMgr.RangeWithMax(1, (int)(max * 100));
-                int rarity = 0; float staticSum = 0;
-                foreach (var kv in tmpDic)
+                float roll = ToolMgr.RangeWithMax(1, (int)(max * 100));
+                int rarity = 0; float runningSum = 0;
+                foreach (var kv in probabilityDic)
                 {
-                    if (ransum > staticSum)
+                    if (roll > runningSum)
                     {
-                        staticSum += kv.Value * 100;
+                        runningSum += kv.Value * 100;
                         rarity = kv.Key;
                     }
                 }
