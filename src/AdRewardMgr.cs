@@ -122,9 +122,9 @@ public class RvTime
         }
     }
 
-    public RvTime(int index)
+    public RvTime(int _areaID)
     {
-        areaID = index;
+        areaID = _areaID;
         long.TryParse(LocalSave.GetString(DOUBLE_RV_TIME_KEY + areaID, "0"), out m_doubleRvTime);
         long.TryParse(LocalSave.GetString(LAST_TIME_KEY + areaID, "0"), out m_lastTime);
 

@@ -30,11 +30,11 @@ public class AreaCastle
         }
     }
 
-    public CastleInfo GetCastleInfo(int storeID)
+    public CastleInfo GetCastleInfo(int castleID)
     {
         for (int i = 0; i < castleList.Count; i++)
         {
-            if (castleList[i].castleID == storeID)
+            if (castleList[i].castleID == castleID)
             {
                 return castleList[i];
             }

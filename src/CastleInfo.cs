@@ -60,8 +60,8 @@ public class CastleInfo {
     /// Order matters: the manager factors must be set before SetData computes maxTime, and SetData
     /// needs factor and difficulty read first.
     /// </summary>
-    public CastleInfo(int _index, AreaCastle _areaCastle) {
-        castleID = _index;
+    public CastleInfo(int _castleID, AreaCastle _areaCastle) {
+        castleID = _castleID;
         areaCastle = _areaCastle;
         areaID = areaCastle.refArea.AreaID;
         string addStr = areaID + "_" + castleID;
@@ -317,9 +317,9 @@ public class CastleInfo {
     /// affordable, one level is still granted when the budget covers at least 33% of the next cost.
     /// </summary>
     public int  GetFreeLevelUpCount() {
-        int minute = 300;
+        int seconds = 300;
         BigNumber total = new BigNumber((string)null, 0);
-        total.SetNumber(Singleton<CashItemMgr>.Instance.GetBaseIncome() * minute);
+        total.SetNumber(Singleton<CashItemMgr>.Instance.GetBaseIncome() * seconds);
         BigNumber lvCost = new BigNumber((string)null, 0);
         int lv = 0;
         for (int i = Level + 1; i <= maxLevel; i++) {
@@ -516,9 +516,9 @@ public class CastleInfo {
     /// castle is already neutral.
     /// </summary>
     public void Damage(BigNumber value) {
-        float boxMul = Singleton<BoostMgr>.Instance.totalMul;
+        float boostMul = Singleton<BoostMgr>.Instance.totalMul;
         float adMul = Singleton<AdRewardMgr>.Instance.GetRvTime(Singleton<AreaMgr>.Instance.CurAreadID).Multiple;
-        Singleton<CurrencyMgr>.Instance.AddCoin(areaCastle.refArea.WorldID, value * boxMul * adMul);
+        Singleton<CurrencyMgr>.Instance.AddCoin(areaCastle.refArea.WorldID, value * boostMul * adMul);
         if (!IsNeutral) {
             // Damage equal to the remaining HP is enough to make the castle neutral.
             if (CastleHP > value) {
