@@ -212,8 +212,6 @@ public class RvTime
     /// </summary>
     public long GetChange()
     {
-        long chaneCd = 0;
-        chaneCd = LastTime == 0 || doubleRvTime <= LastTime ? 0 : doubleRvTime - LastTime;
-        return chaneCd;
+        return LastTime == 0 || doubleRvTime <= LastTime ? 0 : doubleRvTime - LastTime;
     }
 }

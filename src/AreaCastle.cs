@@ -88,7 +88,6 @@ public class AreaCastle
         {
             Send.SendMsg(SendType.IdleCashChange);
         }
-        return;
     }
 
 

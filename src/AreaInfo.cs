@@ -175,7 +175,6 @@ public class AreaInfo
 
     public RefSuperCash GetRefSuperCash()
     {
-        RefSuperCash refSuperCash = RefSuperCash.GetRef(RespawnCount);
-        return refSuperCash;
+        return RefSuperCash.GetRef(RespawnCount);
     }
 }

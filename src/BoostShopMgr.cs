@@ -210,8 +210,7 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
     /// </summary>
     public void RefreshLimitBoostTime()
     {
-        int passedDays = 0;
-        passedDays = DateTime.Now.Date.Subtract(Convert.ToDateTime(LastRefreshBoostTime)).Days;
+        int passedDays = DateTime.Now.Date.Subtract(Convert.ToDateTime(LastRefreshBoostTime)).Days;
         if (passedDays >= 1)
         {
             LastRefreshBoostTime = DateTime.Now.Date.ToString();
@@ -267,10 +266,8 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
 
     public long GetRefreshTime()
     {
-        long refreshTime = 0;
         // Next midnight after the last refresh as Unix seconds, with local time treated as UTC.
         TimeSpan ts = Convert.ToDateTime(LastRefreshBoostTime).AddDays(1) - new DateTime(1970, 1, 1);
-        refreshTime = Convert.ToInt64(ts.TotalSeconds);
-        return refreshTime;
+        return Convert.ToInt64(ts.TotalSeconds);
     }
 }

@@ -62,15 +62,11 @@ public class CashItemInfo
 
     public string GetDesc()
     {
-        string str = "";
-        str = string.Format(RefLanguage.GetValue(refCashItem.Desc), refCashItem.ShortTime);
-        return str;
+        return string.Format(RefLanguage.GetValue(refCashItem.Desc), refCashItem.ShortTime);
     }
 
     long GetTime()
     {
-        long time = 0;
-        time = refCashItem.RewardTime;
-        return time;
+        return refCashItem.RewardTime;
     }
 }

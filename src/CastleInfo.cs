@@ -392,14 +392,12 @@ public class CastleInfo {
         return box;
     }
     public BigNumber TotalGain(int _lv) {
-        BigNumber total = new BigNumber((string)null, 0);
         int count = GetCount(_lv);
         int speed = GetSpeed(_lv);
         BigNumber capacity = GetCapacity(_lv);
         BigNumber singleGain = GetGain(_lv);
         // Steady income per time: capacity over (load time + round trip), times the soldier count.
-        total = capacity / ((capacity / singleGain) + ((baseLength + maxLength * (_lv - 1) / maxLevel) / speed) * 2) * count;
-        return total;
+        return capacity / ((capacity / singleGain) + ((baseLength + maxLength * (_lv - 1) / maxLevel) / speed) * 2) * count;
     }
     public int SoldierCount = 0;
     private int maxSoldier = 5;

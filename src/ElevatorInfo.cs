@@ -141,7 +141,7 @@ public class ElevatorInfo
     #region Path Fn
     public void SetPath(PathCreator _path)
     {
-        int num = 30; int skip = 3;
+        int skip = 3;
         path = _path;
         // The sampling runs only once per instance: later calls reuse the cached times, so a
         // different path passed in later will not resample them.
@@ -201,15 +201,13 @@ public class ElevatorInfo
     }
     public BigNumber TotalGain(int _lv)
     {
-        BigNumber ans = new BigNumber();
         float speed = GetSpeed(_lv);
         BigNumber cap = GetCapacity(_lv);
         BigNumber loadingSpd = GetLoadingSpeed(_lv);
         // Throughput per unit time is capacity divided by a round trip: (load time + travel time
         // over 1 + castle count stops) × 2. For example, cap 100, loadSpd 10, 2 castles, speed 0.5
         // gives 100 / ((10 + 6) × 2) = 3.125.
-        ans = cap / (((cap / loadingSpd) + ((1 + castleList.Count) / speed)) * 2);
-        return ans;
+        return cap / (((cap / loadingSpd) + ((1 + castleList.Count) / speed)) * 2);
     }
     public void SetTotalTransport()
     {

@@ -133,7 +133,7 @@ public class ElevatorMgr : Singleton<ElevatorMgr>
         {
             // Returns zero unless a manager is assigned, which lets callers treat a vehicle with
             // no manager as producing nothing idle. skipMgr ignores this rule.
-            if (infoDic[areaID].CurManagerSID != 0 || skipMgr == true)
+            if (infoDic[areaID].CurManagerSID != 0 || skipMgr)
                 ans = infoDic[areaID].totalGain;
         }
         return ans;
@@ -148,7 +148,6 @@ public class ElevatorMgr : Singleton<ElevatorMgr>
     public float GetSpeed(int areaID)
     {
         float speed = 0.5f;
-        float tmpU = 6.5f;        
         if (infoDic.ContainsKey(areaID))
         {
             speed = infoDic[areaID].GetSpeed() ;

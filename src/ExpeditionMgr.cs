@@ -62,9 +62,8 @@ public class ExpeditionMgr : Singleton<ExpeditionMgr>
     }
     public long CountTime()
     {
-        long ans = 0;
         // Remaining seconds = duration − elapsed, floored at 0.
-        ans = totalTime - (TimeMgr.GetTimeStamp() - StartTime);
+        long ans = totalTime - (TimeMgr.GetTimeStamp() - StartTime);
         ans = ans < 0 ? 0 : ans;
         return ans;
     }
@@ -106,10 +105,8 @@ public class ExpeditionMgr : Singleton<ExpeditionMgr>
 
     public float GetCoolDownProgress()
     {
-        float ans = 0f;
         // Runs from 1 just after a refresh down to 0 once a day has gone by.
-        ans = Mathf.Clamp(1f - (float)(TimeMgr.GetTimeStamp() - LastTime) / dayTime, 0f, 1f);
-        return ans;
+        return Mathf.Clamp(1f - (float)(TimeMgr.GetTimeStamp() - LastTime) / dayTime, 0f, 1f);
     }
 
     public void RandomExpedition()
@@ -177,12 +174,10 @@ public class ExpeditionMgr : Singleton<ExpeditionMgr>
     {
         if (ExpeditionIndex == 0)
             return false;
-        bool ans = false;
         // Completion is reached when the remaining time hits 0. A totalTime of 0 divides 0 by 0
         // here, giving NaN, which never counts as complete.
         float check = 1f - (float)Singleton<ExpeditionMgr>.Instance.CountTime() / (float)Singleton<ExpeditionMgr>.Instance.totalTime;
-        ans = check >= 1f;
-        return ans;
+        return check >= 1f;
     }
 
     public void ADAccelerate()
