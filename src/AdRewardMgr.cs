@@ -155,7 +155,7 @@ public class RvTime
         curTimeStamp = TimeMgr.GetTimeStamp(true);
 
         // Example: 1.5 hours left out of 3 gives a progress of 0.5. Progress is clamped to 0..1.
-        progress = (float)(doubleRvTime - curTimeStamp) / (float)maxRvTime;
+        progress = (float)(doubleRvTime - curTimeStamp) / maxRvTime;
         progress = Mathf.Clamp(progress, 0, 1);
         if (progress <= 0)
         {

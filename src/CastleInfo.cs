@@ -35,16 +35,16 @@ public class CastleInfo {
     }
     public bool isActive;
     private string CASTLE_POWER_KEY = "CastlePower_";
-    public BigNumber CastlePower = new BigNumber((string)null, 0);
+    public BigNumber CastlePower = new BigNumber(null, 0);
     private string LEVEL_KEY = "AreaCastle_";
     public int maxLevel = 800;
     private float baseLength = 2f;
     private float maxLength = 8f;
     public float length = 2f;
-    public BigNumber Cost = new BigNumber((string)null, 0);
+    public BigNumber Cost = new BigNumber(null, 0);
     public int NumberOfSoldier = 0;
-    public BigNumber Gain = new BigNumber((string)null, 0);
-    public BigNumber Power = new BigNumber((string)null, 0);
+    public BigNumber Gain = new BigNumber(null, 0);
+    public BigNumber Power = new BigNumber(null, 0);
     public int Speed = 2;
     public bool auto = true;
     public float curTime = 0;
@@ -236,7 +236,7 @@ public class CastleInfo {
             if (Level + num >= maxLevel) {
                 num = maxLevel - Level;
             }
-            BigNumber sum = new BigNumber((string)null, 0);
+            BigNumber sum = new BigNumber(null, 0);
             for (int j = 1; j <= num; j++) {
                 sum.Add(GetCost(Level + j));
             }
@@ -244,7 +244,7 @@ public class CastleInfo {
         }
     }
     public BigNumber GetCost(int _lv) {
-        BigNumber result = new BigNumber((string)null, 0);
+        BigNumber result = new BigNumber(null, 0);
         RefCastle refCastle = RefCastle.GetRefWithID(castleID, _lv);
         if (refCastle != null) {
             result.SetNumber(refCastle.CostNum, refCastle.CostUnits);
@@ -256,7 +256,7 @@ public class CastleInfo {
     }
     public BigNumber GetUnlockSuperCost() {
         double cost = 0;
-        BigNumber income = new BigNumber((string)null, 0);
+        BigNumber income = new BigNumber(null, 0);
         // With zero income the price stays 0. Otherwise it is 0.65*(Cost/income)^0.65, at least
         // 10. Example: a ratio of 1 gives 0.65, raised to 10.
         income.SetNumber(Singleton<OfflineMgr>.Instance.GetBaseOfflineIncom(areaID, true) / Singleton<OfflineMgr>.Instance.idleFactor);
@@ -267,7 +267,7 @@ public class CastleInfo {
         return new BigNumber(cost);
     }
     public BigNumber GetCapacity(int _lv) {
-        BigNumber result = new BigNumber((string)null, 0);
+        BigNumber result = new BigNumber(null, 0);
         RefCastle refCastle = RefCastle.GetRefWithID(castleID, _lv);
         if (refCastle != null) {
             result.SetNumber(refCastle.PowerNum, refCastle.PowerUnits);
@@ -276,7 +276,7 @@ public class CastleInfo {
         return result;
     }
     public BigNumber GetGain(int _lv) {
-        BigNumber result = new BigNumber((string)null, 0);
+        BigNumber result = new BigNumber(null, 0);
         RefCastle refCastle = RefCastle.GetRefWithID(castleID, _lv);
         if (refCastle != null) {
             result.SetNumber(refCastle.GainNum, refCastle.GainUnits);
@@ -318,9 +318,9 @@ public class CastleInfo {
     /// </summary>
     public int  GetFreeLevelUpCount() {
         int seconds = 300;
-        BigNumber total = new BigNumber((string)null, 0);
+        BigNumber total = new BigNumber(null, 0);
         total.SetNumber(Singleton<CashItemMgr>.Instance.GetBaseIncome() * seconds);
-        BigNumber lvCost = new BigNumber((string)null, 0);
+        BigNumber lvCost = new BigNumber(null, 0);
         int lv = 0;
         for (int i = Level + 1; i <= maxLevel; i++) {
             lvCost.SetNumber(GetCost(i));
@@ -386,7 +386,7 @@ public class CastleInfo {
         }
     }
     public BigNumber BoxCapacity(){
-        BigNumber box = new BigNumber((string)null, 0);
+        BigNumber box = new BigNumber(null, 0);
         // The box display holds three cycles' worth of power.
         box.SetNumber(Power * NumberOfSoldier * 3);
         return box;

@@ -79,7 +79,7 @@ public class CastleMgr : Singleton<CastleMgr> {
         return areaCastleDic[areaID].GetCanUseCastle();
     }
     public BigNumber GetTotalGain(int areaID, bool skipMgr = false) {
-        BigNumber total = new BigNumber((string)null, 0);
+        BigNumber total = new BigNumber(null, 0);
         if (areaCastleDic.ContainsKey(areaID)) {
             total = areaCastleDic[areaID].GetTotalGain(skipMgr);
         }

@@ -76,7 +76,7 @@ public class CastleSoldierInfo {
     public void SetTarget() {
         // Keeps the same relative position when the castle length or speed changes maxTime.
         float progress = curTime / maxTime;
-        maxTime = (float)castleInfo.length / castleInfo.Speed * roundCount;
+        maxTime = castleInfo.length / castleInfo.Speed * roundCount;
         if (progress > 0) {
             curTime = maxTime * progress;
         }

@@ -176,7 +176,7 @@ public class ExpeditionMgr : Singleton<ExpeditionMgr>
             return false;
         // Completion is reached when the remaining time hits 0. A totalTime of 0 divides 0 by 0
         // here, giving NaN, which never counts as complete.
-        float check = 1f - (float)Singleton<ExpeditionMgr>.Instance.CountTime() / (float)Singleton<ExpeditionMgr>.Instance.totalTime;
+        float check = 1f - (float)Singleton<ExpeditionMgr>.Instance.CountTime() / Singleton<ExpeditionMgr>.Instance.totalTime;
         return check >= 1f;
     }
 

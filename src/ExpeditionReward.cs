@@ -111,7 +111,7 @@ public class ExpeditionReward
         {
             case ExpeditionRewardType.SuperCash:
                 int superCash = ToolMgr.RangeWithMax(10, 20);
-                Singleton<CurrencyMgr>.Instance.AddSuperCash(new BigNumber((double)superCash));
+                Singleton<CurrencyMgr>.Instance.AddSuperCash(new BigNumber(superCash));
                 SingletonMonoBehavior<TipCtrl>.Instance.SaveTip("You Get:", "+" + superCash, "Icon_gold03", "");
                 break;
             case ExpeditionRewardType.Cash:
