@@ -52,7 +52,7 @@ public class ShopLimitTimeBoost
     {
         index = _index;
         m_boostIndex = LocalSave.GetInt(SHOP_LIMIT_TIME_BOOST_KEY + index, 0);
-        m_sellOut = LocalSave.GetBool(SHOP_LIMIT_TIME_BOOST_SELLOUT + index, false); ;
+        m_sellOut = LocalSave.GetBool(SHOP_LIMIT_TIME_BOOST_SELLOUT + index, false);
         m_cost = LocalSave.GetInt(SHOP_LIMIT_TIME_BOOST_COST + index, 100);
     }
 }
@@ -196,8 +196,8 @@ public class BoostShopMgr : Singleton<BoostShopMgr>
         if (info != null)
         {
             info.Add(false);
-            // ShopBoostType value 0 is treated as the plain Mystery Boost in the label.
-            BaseWindowWrapper<RandomTipWindow>.Instance.ShowTip(RandomWindowType.Boost, "You Get:", string.Format(RefLanguage.GetValue("{0}x Income Boost"), info.refBoost.Multiple), info.refBoost.IconStr, "x" + info.refBoost.Multiple, type == 0 ? "Mystery Boost" : "Super Mystery Boost");
+            // ShopBoostType.Boost is labelled the plain Mystery Boost.
+            BaseWindowWrapper<RandomTipWindow>.Instance.ShowTip(RandomWindowType.Boost, "You Get:", string.Format(RefLanguage.GetValue("{0}x Income Boost"), info.refBoost.Multiple), info.refBoost.IconStr, "x" + info.refBoost.Multiple, type == ShopBoostType.Boost ? "Mystery Boost" : "Super Mystery Boost");
         }
         else
         {
