@@ -37,9 +37,9 @@ public class RespawnWindow : BaseWindowWrapper<RespawnWindow>
         btnRespawn = Util.GetChildControl<Button>(gameObject, "imgBG/btnRespawn");
         // Each direct child of "progress" is one star, in child order; the star count follows the
         // prefab, not the data.
-        foreach (Transform start in Util.GetChildControl<Transform>(gameObject, "imgBG/popup_bg/progress"))
+        foreach (Transform star in Util.GetChildControl<Transform>(gameObject, "imgBG/popup_bg/progress"))
         {
-            starList.Add(start.GetComponent<Image>());
+            starList.Add(star.GetComponent<Image>());
         }
     }
 
@@ -49,7 +49,7 @@ public class RespawnWindow : BaseWindowWrapper<RespawnWindow>
         // set last.
         areaInfo = AreaMgr.Instance.GetAreaInfo(curAreaID);
         RefreshUI();
-        RefreshStart();
+        RefreshStars();
     }
 
     protected override void OnOpen()
@@ -73,7 +73,7 @@ public class RespawnWindow : BaseWindowWrapper<RespawnWindow>
     void AreaRespawn(object[] objs)
     {
         RefreshUI();
-        RefreshStart();
+        RefreshStars();
     }
 
     void OnCloseClick()
@@ -125,16 +125,16 @@ public class RespawnWindow : BaseWindowWrapper<RespawnWindow>
         Util.SetText(Util.GetChildControl<Text>(btnRespawn.gameObject, "Text"), isMax ? "Max" : "Prestige");
     }
 
-    void RefreshStart()
+    void RefreshStars()
     {
-        bool isSmall = false;
+        bool isLit = false;
         // Star i lights once RespawnCount reaches i + 1; with count 2 and 5 stars, the first two
         // are white and the last three grey.
         for (int i = 0; i < starList.Count; i++)
         {
-            isSmall = areaInfo.RespawnCount >= i + 1;
-            starList[i].color = ToolMgr.HtmlToColor(isSmall ? "FFFFFF":"9A9A9A");
-            ToolMgr.SetSprite(starList[i], isSmall ? "Icon_Prestige02" : "Icon_Prestige03", "UI", false);
+            isLit = areaInfo.RespawnCount >= i + 1;
+            starList[i].color = ToolMgr.HtmlToColor(isLit ? "FFFFFF":"9A9A9A");
+            ToolMgr.SetSprite(starList[i], isLit ? "Icon_Prestige02" : "Icon_Prestige03", "UI", false);
         }
     }
 
