@@ -23,9 +23,9 @@ public class PrestigeView
         btnPrestige.onClick.AddListener(OnPrestigeClick);
     }
 
-    public void SetData(AreaInfo _inifo)
+    public void SetData(AreaInfo _info)
     {
-        areaInfo = _inifo;
+        areaInfo = _info;
         txtFactor.text = areaInfo.factor + "x";
         // Shows the area's base offline income per second as three-digit shortened text.
         txtIdle.text = OfflineMgr.Instance.GetBaseOfflineIncom(areaInfo.refArea.AreaID, false).To3LengthString() + "/s";
