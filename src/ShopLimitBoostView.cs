@@ -60,15 +60,14 @@ public class ShopLimitBoostView
         // Index 0 leaves title, multiple and icon as they were and only updates lock and price.
         if (boostIndex != 0)
         {
-            RefBoost refendDate = RefBoost.GetRef(boostIndex);
+            RefBoost refBoost = RefBoost.GetRef(boostIndex);
 
             int time = 0;
             string timeDesc = "";
-            ToolMgr.TimeFormat(refendDate.Time, out time, out timeDesc, true);
-            string title = time + timeDesc;
-            txtTitle.text = title;
-            txtMultiple.text = "x" + refendDate.Multiple;
-            ToolMgr.SetSprite(imgIcon, refendDate.IconStr, "UI");
+            ToolMgr.TimeFormat(refBoost.Time, out time, out timeDesc, true);
+            txtTitle.text = time + timeDesc;
+            txtMultiple.text = "x" + refBoost.Multiple;
+            ToolMgr.SetSprite(imgIcon, refBoost.IconStr, "UI");
         }
 
         // Without a matching limit entry the lock and buy button keep their previous state and the
@@ -100,18 +99,18 @@ public class ShopLimitBoostView
             string title = "Mystery Boost";
             string icon = "Mystery Boost";
             float multiple = 0;
-            RefBoost re = RefBoost.GetRef(boostIndex);
-            if (re != null)
+            RefBoost refBoost = RefBoost.GetRef(boostIndex);
+            if (refBoost != null)
             {
-                int bostTime = 0;
-                string bostTimeDesc = "";
-                ToolMgr.TimeFormat(re.Time, out bostTime, out bostTimeDesc, true);
-                string time = bostTime + bostTimeDesc;
+                int boostTime = 0;
+                string boostTimeDesc = "";
+                ToolMgr.TimeFormat(refBoost.Time, out boostTime, out boostTimeDesc, true);
+                string time = boostTime + boostTimeDesc;
                 // If there is no boost data, the generic Mystery Boost title and icon are used
                 // with multiple 0.
-                title = string.Format(RefLanguage.GetValue("{0}x time for {1} in all stores"), re.Multiple, time);
-                icon = re.IconStr;
-                multiple = re.Multiple;
+                title = string.Format(RefLanguage.GetValue("{0}x time for {1} in all stores"), refBoost.Multiple, time);
+                icon = refBoost.IconStr;
+                multiple = refBoost.Multiple;
             }
             BaseWindowWrapper<ShopWindow>.Instance.OpenTip(title, icon, GetCost(), Buy, multiple);
         }
