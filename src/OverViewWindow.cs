@@ -145,25 +145,25 @@ public class OverViewWindow : BaseWindowWrapper<OverViewWindow>
 
     private void RefreshBtn()
     {
-        bool b = false;
+        bool anyIdle = false;
         for (int i = 0; i < viewList.Count; i++)
         {
             if(viewList[i].state == ManagerState.Idle)
             {
-                b = true;
+                anyIdle = true;
                 break;
             }
         }
 
         if(barnManagerView.state == ManagerState.Idle)
         {
-            b = true;
+            anyIdle = true;
         }
 
         // The button stays enabled while at least one manager, the barn one or any castle row, is
         // Idle; disabling only the Button component keeps it visible but unclickable.
-        btnActivate.GetComponent<Image>().color = b ? Color.white: Color.gray;
-        btnActivate.enabled = b;
+        btnActivate.GetComponent<Image>().color = anyIdle ? Color.white: Color.gray;
+        btnActivate.enabled = anyIdle;
     }
 
 

@@ -167,15 +167,15 @@ public class SaleManagerWindow : BaseWindowWrapper<SaleManagerWindow>
 
     public void RefreshBtn()
     {
-        bool b = AdManager.Instance.IsRewardADReady(true);
+        bool adReady = AdManager.Instance.IsRewardADReady(true);
         // Logs the display only the first time an ad is found ready.
-        if(!sendFB & b)
+        if(!sendFB && adReady)
         {
             sendFB = true;
             GameAnalytics.Instance.Log_AD_DisPlay(ADType.SaleManager);
         }
-        btnFull.GetComponent<Image>().color = b ? Color.white : Color.gray;
+        btnFull.GetComponent<Image>().color = adReady ? Color.white : Color.gray;
         // Turning off the component blocks clicks; Update keeps polling until an ad is ready.
-        btnFull.enabled = b;
+        btnFull.enabled = adReady;
     }
 }
