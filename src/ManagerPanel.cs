@@ -181,17 +181,17 @@ public class ManagerPanel : MonoBehaviour
     public void SetPost(int _castleID = 0)
     {
         curCastleID = _castleID;
-        int id = Singleton<AreaMgr>.Instance.CurAreadID;
-        curPostInfo = Singleton<ManagerMgr>.Instance.GetPostInfo(id, curPost);
+        int areaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        curPostInfo = Singleton<ManagerMgr>.Instance.GetPostInfo(areaID, curPost);
         switch (curPost)
         {
             case ManagerPost.Castle:
                 // Only the castle and elevator posts look up a current SID. For any other post,
                 // the previous curManagerSid is kept.
-                curManagerSid = Singleton<CastleMgr>.Instance.GetCastleInfo(id, curCastleID).CurManagerSID;
+                curManagerSid = Singleton<CastleMgr>.Instance.GetCastleInfo(areaID, curCastleID).CurManagerSID;
                 break;
             case ManagerPost.Elevator:
-                curManagerSid = Singleton<ElevatorMgr>.Instance.GetInfo(id).CurManagerSID;
+                curManagerSid = Singleton<ElevatorMgr>.Instance.GetInfo(areaID).CurManagerSID;
                 break;
         }
         curManagerInfo = curPostInfo.GetManagerInfo(curManagerSid);
