@@ -92,7 +92,6 @@ public class ManagerView : MonoBehaviour
         // The current manager's card sends id 0 to the assign call, while other cards send their
         // own Sid.
         int id = isCurManager ? 0 : info.Sid;
-        int areaID = AreaMgr.Instance.CurAreadID;
         info.postInfo.AssignManager(id, managerPanel.curCastleID);
     }
 
