@@ -134,7 +134,7 @@ public class MapWindow : BaseWindowWrapper<MapWindow>
         SingletonMonoBehavior<SoundMgr>.Instance.PlaySound("click");
         Singleton<WindowMgr>.Instance.CloseWindow<MapWindow>();
         Singleton<WindowMgr>.Instance.OpenWindow<MainWindow>();
-        Send.SendMsg(SendType.MainWindowShow, new object[] { true });
+        Send.SendMsg(SendType.MainWindowShow, true);
         Singleton<BattleMgr>.Instance.ShowInterAD();
     }
 
@@ -142,7 +142,7 @@ public class MapWindow : BaseWindowWrapper<MapWindow>
     {
         SingletonMonoBehavior<SoundMgr>.Instance.PlaySound("click");
         Singleton<WindowMgr>.Instance.OpenWindow<ExpeditionWindow>();
-        Send.SendMsg(SendType.NextTutorial, new object[] { TutorialType.Expedition });
+        Send.SendMsg(SendType.NextTutorial, TutorialType.Expedition);
         // Dragging stays blocked after the expedition screen opens until the next OnPreOpen sets
         // canMove back to true.
         canMove = false;
@@ -233,24 +233,24 @@ public class MapWindow : BaseWindowWrapper<MapWindow>
         }
         else
         {
-            long curTime = Singleton<ExpeditionMgr>.Instance.CountTime();
+            long timeLeft = Singleton<ExpeditionMgr>.Instance.CountTime();
 
-            TimeSpan ts = System.TimeSpan.FromSeconds(curTime);
+            TimeSpan ts = System.TimeSpan.FromSeconds(timeLeft);
             // Hours are summed with days so a countdown of 1 day 2 h 3 min 4 s reads "26:03:04"
             // rather than wrapping at 24.
             txtTime.text = (ts.Hours + 24 * ts.Days) + ":" + ts.ToString(@"mm\:ss");
 
             // Fraction elapsed: with 600 s total and 150 s left this is 1 - 150/600 = 0.75; at
             // zero seconds left it reaches 1.
-            float curExp = 1 - (float)curTime / Singleton<ExpeditionMgr>.Instance.totalTime;
+            float progress = 1 - (float)timeLeft / Singleton<ExpeditionMgr>.Instance.totalTime;
 
             // Overwrites the countdown written just above, so a finished expedition shows
             // "Complete" instead of "0:00:00".
-            if (curExp >= 1)
+            if (progress >= 1)
             {
                 Util.SetText(txtTime, "Complete");
             }
-            imgTip.gameObject.SetActive(curExp >= 1);
+            imgTip.gameObject.SetActive(progress >= 1);
         }
     }
 
