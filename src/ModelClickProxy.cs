@@ -13,6 +13,6 @@ public class ModelClickProxy : MonoBehaviour {
     }
 
     void OnMouseDown() {
-        Send.SendMsg(type, new object[] { id });
+        Send.SendMsg(type, id);
     }
 }
