@@ -42,7 +42,7 @@ public class RvTimeWindow : BaseWindowWrapper<RvTimeWindow>
         rvTime = Singleton<AdRewardMgr>.Instance.GetRvTime(areaID);
 
         // Remaining time is maxRvTime scaled by progress; 7200 s at 0.5 gives 3600 s.
-        TimeSpan ts = TimeSpan.FromSeconds((double)(rvTime.maxRvTime * rvTime.progress));
+        TimeSpan ts = TimeSpan.FromSeconds(rvTime.maxRvTime * rvTime.progress);
         // Hours include whole days, so 90000 s shows as "25:00:00" instead of wrapping at 24.
         txtTime.text = (ts.Hours + 24 * ts.Days) + ":" + ts.ToString(@"mm\:ss");
         timeSlider.value = rvTime.progress;
@@ -81,8 +81,8 @@ public class RvTimeWindow : BaseWindowWrapper<RvTimeWindow>
         long maxTimeCount = (long)objs[1];
         float progress = (float)objs[2];
 
-        // The product is cast to float, so very large totals lose precision before formatting.
-        TimeSpan ts = TimeSpan.FromSeconds((float)(maxTimeCount * progress));
+        // The product is a float, so very large totals lose precision before formatting.
+        TimeSpan ts = TimeSpan.FromSeconds(maxTimeCount * progress);
         txtTime.text = (ts.Hours + 24 * ts.Days) + ":" + ts.ToString(@"mm\:ss");
         timeSlider.value = progress;
 
