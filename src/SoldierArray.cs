@@ -12,7 +12,7 @@ using UnityEngine;
 public class SoldierArray
 {
     public int castleID;
-    private Transform spwan;
+    private Transform spawn;
     private CastleInfo castleInfo;
     private List<ArrayPoint> pointList = new List<ArrayPoint>();
     private List<SoldierMoveProxy> soldierList = new List<SoldierMoveProxy>();
@@ -30,7 +30,7 @@ public class SoldierArray
     /// </summary>
     public void SetModel(Transform _spawn, List<Transform> _list)
     {
-        spwan = _spawn;
+        spawn = _spawn;
         pointList.Clear();
         for (int i = 0; i < _list.Count; i++)
         {
@@ -116,11 +116,11 @@ public class SoldierArray
         GameObject go = SingletonMonoBehavior<ObjectPool>.Instance.GetObj("Soldier/soldier_1_rig");
         SoldierMoveProxy move = Util.AddMissingComponent<SoldierMoveProxy>(go);
         move.Init();
-        go.gameObject.SetActive(true);
+        go.SetActive(true);
         move.enabled = true;
         // Every castle soldier walks from the spawn point to its point in 1 second, whatever the
         // distance.
-        move.SetTarget(pointID, spwan.position, target, 1, this);
+        move.SetTarget(pointID, spawn.position, target, 1, this);
 
         unreadyList.Add(move);
     }
