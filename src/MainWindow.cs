@@ -178,11 +178,11 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
     {
         // Moving the effect onto the tip canvas draws it above the other UI; the scale is reset
         // afterwards because reparenting with the parent setter keeps world scale.
-        Transform transform = UIRootTwoD.Instance.tipCanvas.transform;
-        this.coinEffect.transform.parent = transform;
+        Transform tipCanvas = UIRootTwoD.Instance.tipCanvas.transform;
+        this.coinEffect.transform.parent = tipCanvas;
         // This asks for the last child's sibling index, so the effect lands just before the
         // current last child of the tip canvas.
-        this.coinEffect.transform.SetSiblingIndex(transform.GetChild(transform.childCount - 1).GetSiblingIndex());
+        this.coinEffect.transform.SetSiblingIndex(tipCanvas.GetChild(tipCanvas.childCount - 1).GetSiblingIndex());
         this.coinEffect.transform.localScale = Vector3.one;
         this.coinEffect.gameObject.SetActive(true);
         // A new effect stops the old delay, so only the latest timer hides the effect.
