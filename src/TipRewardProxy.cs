@@ -38,15 +38,15 @@ public class TipRewardProxy : MonoBehaviour {
 
     void InitMsg() {
         Send.RegisterMsg(SendType.NextTutorial, NextTutorial);
-        Send.RegisterMsg(SendType.AreaChange, RefreshIncomReward);
-        Send.RegisterMsg(SendType.RefreshTipReward, RefreshIncomReward);
+        Send.RegisterMsg(SendType.AreaChange, RefreshIncomeReward);
+        Send.RegisterMsg(SendType.RefreshTipReward, RefreshIncomeReward);
         btnGet.onClick.AddListener(OnGetClick);
     }
 
     void ClearMsg() {
         Send.UnregisterMsg(SendType.NextTutorial, NextTutorial);
-        Send.UnregisterMsg(SendType.AreaChange, RefreshIncomReward);
-        Send.UnregisterMsg(SendType.RefreshTipReward, RefreshIncomReward);
+        Send.UnregisterMsg(SendType.AreaChange, RefreshIncomeReward);
+        Send.UnregisterMsg(SendType.RefreshTipReward, RefreshIncomeReward);
         btnGet.onClick.RemoveListener(OnGetClick);
     }
 
@@ -54,7 +54,7 @@ public class TipRewardProxy : MonoBehaviour {
         Show(Singleton<TutorialMgr>.Instance.HasShow(TutorialType.StartTraining));
     }
 
-    void RefreshIncomReward(params object[] objs) {
+    void RefreshIncomeReward(params object[] objs) {
         RefreshProgress();
     }
 
