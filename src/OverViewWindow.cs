@@ -22,7 +22,7 @@ public class OverViewWindow : BaseWindowWrapper<OverViewWindow>
         txtBarnTotal = Util.GetChildControl<Text>(this.gameObject, "scroll/panel/Barn/Top/Total/Text");
         txtCastleTotal = Util.GetChildControl<Text>(this.gameObject, "scroll/panel/Castle/Top/Total/Text");
         castleView = Util.GetChildControl<Transform>(this.gameObject, "scroll/panel/Castle/list/manager").gameObject;
-        castleView.gameObject.SetActive(false);
+        castleView.SetActive(false);
         barnManagerView = new OverView(Util.GetChildControl<Transform>(this.gameObject, "scroll/panel/Barn/manager").gameObject, 0);
 
         btnClose = Util.GetChildControl<Button>(this.gameObject, "btnClose");

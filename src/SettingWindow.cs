@@ -18,7 +18,7 @@ public class SettingWindow : BaseWindowWrapper<SettingWindow>
         // 通用控件
         prefab = Util.GetChildControl<Transform>(this.gameObject, "imgBG/plane/prefab").gameObject;
         // The template is only a source for clones and must not show as an entry.
-        prefab.gameObject.SetActive(false);
+        prefab.SetActive(false);
         btnClose = Util.GetChildControl<Button>(this.gameObject, "imgBG/btnClose");
 
         // 初始化

@@ -22,7 +22,7 @@ public class ShopBoostPanel : MonoBehaviour
 		btnSuperMystery = Util.GetChildControl<Button>(this.gameObject, "Super Mystery Boost/btnBuy");
 		txtSuperMysteryCost = Util.GetChildControl<Text>(this.gameObject, "Super Mystery Boost/btnBuy/txtCost");
 		limitBoost = Util.GetChildControl<Transform>(this.gameObject, "LimitBoost/Boost").gameObject;
-		limitBoost.gameObject.SetActive(false);
+		limitBoost.SetActive(false);
 		txtTime = Util.GetChildControl<Text>(this.gameObject, "LimitTime/txtTime");
 	}
 
