@@ -150,9 +150,9 @@ public class ShopGiftView
             case ShopGiftType.Boost:
                 BoostInfo info = Singleton<ShopGiftMgr>.Instance.GetBoostInfo();
                 int time;
-                string str;
-                ToolMgr.TimeFormat(info.refBoost.Time, out time, out str, true);
-                txtTime.text = time + str;
+                string unit;
+                ToolMgr.TimeFormat(info.refBoost.Time, out time, out unit, true);
+                txtTime.text = time + unit;
                 txtMultiple.text = info.refBoost.Multiple + "x";
                 ToolMgr.SetSprite(imgIcon, info.refBoost.IconStr);
                 break;
