@@ -121,7 +121,7 @@ public class BoostWindow : BaseWindowWrapper<BoostWindow> {
 			SortTimeView();
 		}
 		RefreshTime();
-		RefreshTimtView();
+		RefreshTimeView();
 	}
 
 	private void OnCloseClick() {
@@ -222,7 +222,7 @@ public class BoostWindow : BaseWindowWrapper<BoostWindow> {
 	/// <summary>
 	/// 刷新道具时间
 	/// </summary>
-	private void RefreshTimtView() {
+	private void RefreshTimeView() {
 		for (int i = 0; i < timeViewList.Count; i++) {
 			timeViewList[i].RefreshTime();
 		}

@@ -53,9 +53,9 @@ public class CastleArrayCtrl : SingletonMonoBehavior<CastleArrayCtrl>
 
     private void AddSoldierToCastleArray(params object[] objs)
     {
-        int casltID = (int)objs[0];
+        int castleID = (int)objs[0];
         int count = (int)objs[1];
-        SoldierArray soldierArray = GetSoldierArray(casltID);
+        SoldierArray soldierArray = GetSoldierArray(castleID);
         if (soldierArray != null)
         {
             soldierArray.Add(count);

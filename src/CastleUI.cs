@@ -314,7 +314,7 @@ public class CastleUI
     {
         if (buildTimeInfo == null) return;
         TimeLockState state = buildTimeInfo.timeLockState;
-        bool enble = true;
+        bool enable = true;
         string normalText = "";
         string spriteStr = "Icon_gold02";
         switch (state)
@@ -322,25 +322,25 @@ public class CastleUI
             case TimeLockState.Idle:
                 normalText = buildTimeInfo.timeLockCost.To3LengthString();
                 spriteStr = "Icon_gold02";
-                enble = buildTimeInfo.CanTimeUnlock();
+                enable = buildTimeInfo.CanTimeUnlock();
                 break;
             case TimeLockState.CountTime:
                 normalText = "-" + ToolMgr.GetTimeFormatDesc(buildTimeInfo.reducedPerRv, true) + "";
                 spriteStr = "Icon_video";
-                enble = true;
+                enable = true;
                 break;
             case TimeLockState.Complete:
                 normalText = "Unlock";
                 spriteStr = "OK@2x";
-                enble = true;
+                enable = true;
                 break;
         }
         Util.SetText(txtNormal, normalText);
         // During the countdown the label stays white even when disabled, since it shows a time
         // value and not a price.
-        txtNormal.color = !enble && state != TimeLockState.CountTime ? Color.red : Color.white;
+        txtNormal.color = !enable && state != TimeLockState.CountTime ? Color.red : Color.white;
         ToolMgr.SetSprite(imgNormal, spriteStr, "UI", false);
-        btnNormal.enabled = enble;
+        btnNormal.enabled = enable;
         bool canCash = buildTimeInfo.CanCashReduce();
         txtSuperCash.text = new BigNumber((double)buildTimeInfo.GetSuperCashCost()).To3LengthString();
         txtSuperCash.color = canCash ? Color.white : Color.red;

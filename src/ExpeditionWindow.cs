@@ -19,7 +19,7 @@ public class ExpeditionWindow : BaseWindowWrapper<ExpeditionWindow> {
     private ExpeditionView curView;
     private Transform ExpeditionPlane;
     private Transform expedition;
-    private Button btnRadom;
+    private Button btnRandom;
     bool canRandom = true;
     float randomProgress = 0f;
     private Text txtRandomDesc;
@@ -43,7 +43,7 @@ public class ExpeditionWindow : BaseWindowWrapper<ExpeditionWindow> {
         ExpeditionPlane = Util.GetChildControl<Transform>(gameObject, "ExpeditionPlane");
         expedition = Util.GetChildControl<Transform>(gameObject, "ExpeditionPlane/scroll/plane/list/expedition");
         expedition.gameObject.SetActive(false);
-        btnRadom = Util.GetChildControl<Button>(gameObject, "ExpeditionPlane/scroll/plane/btnRandom");
+        btnRandom = Util.GetChildControl<Button>(gameObject, "ExpeditionPlane/scroll/plane/btnRandom");
         txtRandomDesc = Util.GetChildControl<Text>(gameObject, "ExpeditionPlane/scroll/plane/btnRandom/Text");
         btnAD = Util.GetChildControl<Button>(gameObject, "imgBG/btnAD");
         txtAccelerateTime = Util.GetChildControl<Text>(gameObject, "imgBG/btnAD/txtTime");
@@ -73,7 +73,7 @@ public class ExpeditionWindow : BaseWindowWrapper<ExpeditionWindow> {
     protected override void InitMsg() {
         btnClose.onClick.AddListener(OnCloseClick);
         btnExpedition.onClick.AddListener(OnExpeditionClick);
-        btnRadom.onClick.AddListener(OnRandomClick);
+        btnRandom.onClick.AddListener(OnRandomClick);
         btnAD.onClick.AddListener(OnAdClick);
         Send.RegisterMsg(SendType.StartExpedition, StartExpedition);
         Send.RegisterMsg(SendType.CompleteExpedition, CompleteExpedition);
@@ -82,7 +82,7 @@ public class ExpeditionWindow : BaseWindowWrapper<ExpeditionWindow> {
     protected override void ClearMsg() {
         btnClose.onClick.RemoveListener(OnCloseClick);
         btnExpedition.onClick.RemoveListener(OnExpeditionClick);
-        btnRadom.onClick.RemoveListener(OnRandomClick);
+        btnRandom.onClick.RemoveListener(OnRandomClick);
         btnAD.onClick.RemoveListener(OnAdClick);
         Send.UnregisterMsg(SendType.StartExpedition, StartExpedition);
         Send.UnregisterMsg(SendType.CompleteExpedition, CompleteExpedition);
@@ -227,7 +227,7 @@ public class ExpeditionWindow : BaseWindowWrapper<ExpeditionWindow> {
         }
 
         Util.SetText(txtRandomDesc, canRandom ? "Refresh" : timeSpan.ToString("hh\\:mm\\:ss"));
-        btnRadom.enabled = true;
+        btnRandom.enabled = true;
     }
 
 
@@ -346,7 +346,7 @@ public class ExpeditionView {
 public class ExpeditionRewardView {
     public GameObject go;
     Image imgIcon;
-    Text txtDsec;
+    Text txtDesc;
     Text txtNum;
     Text txtOther;
 
@@ -356,13 +356,13 @@ public class ExpeditionRewardView {
         // counter.
         go.transform.SetSiblingIndex(0);
         imgIcon = Util.GetChildControl<Image>(go, "imgIcon");
-        txtDsec = Util.GetChildControl<Text>(go, "txtDesc");
+        txtDesc = Util.GetChildControl<Text>(go, "txtDesc");
         txtNum = Util.GetChildControl<Text>(go, "imgIcon/txtNum");
     }
 
     public void RefreshView(string strIcon, string desc, string num) {
         ToolMgr.SetSprite(imgIcon, strIcon, "UI", false);
-        txtDsec.text = desc;
+        txtDesc.text = desc;
         txtNum.text = num;
     }
 }

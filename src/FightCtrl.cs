@@ -477,17 +477,17 @@ public class FightSoldierProxy : MonoBehaviour {
 		if (target != null) {
 			if (Vector3.Distance (model.position, target.position) <= closeDistance) {
 				if (!hit)
-					HitEmeny (true);
+					HitEnemy (true);
 			} else {
 				if (hit) {
-					HitEmeny (false);
+					HitEnemy (false);
 					FindTarget ();
 				}
 			}
 		}
 	}
 
-	private void HitEmeny (bool _hit) {
+	private void HitEnemy (bool _hit) {
 		if (state == SoldierState.Run)
 			return;
 		if (hit == _hit)
