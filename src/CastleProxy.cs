@@ -39,8 +39,8 @@ public class CastleProxy {
 
     Vector3 tipOffsetPos = new Vector3(0, 4, 0);
 
-    public CastleProxy(int _index) {
-        castleID = _index;
+    public CastleProxy(int _castleID) {
+        castleID = _castleID;
     }
 
     public void SetModel(Transform _castle, PathCreator _path)

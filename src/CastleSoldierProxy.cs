@@ -54,7 +54,7 @@ public class CastleSoldierProxy {
         go.transform.eulerAngles = path.path.GetRotation(progress, EndOfPathInstruction.Stop).eulerAngles;
     }
 
-    public void Recliam()
+    public void Reclaim()
     {
         ObjectPool.Instance.Reclaim(go);
     }

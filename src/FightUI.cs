@@ -74,7 +74,7 @@ public class FightUI
         enemyPower.SetNumber(_enemy);
         // Both sides start at full strength; the stronger side's bar is then scaled so the weaker
         // side's power reads as a slice of it.
-        this.PowerPorgress(1, 1);
+        this.PowerProgress(1, 1);
     }
 
     /// <summary>
@@ -121,7 +121,7 @@ public class FightUI
     /// <summary>
     /// 刷新 战力进度
     /// </summary>
-    public void PowerPorgress(float _our, float _enemy)
+    public void PowerProgress(float _our, float _enemy)
     {
         // The stronger side keeps a fixed lead of (stronger - weaker) and only the weaker side's
         // share drains. Example: our 100, enemy 40, _enemy 0.5 gives beilv 0.4, our fill 1 - 0.4 +

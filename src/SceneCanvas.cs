@@ -222,7 +222,7 @@ public class SceneCanvas : SingletonMonoBehavior<SceneCanvas>
 		float enemy = (float)objs[1];
 		if (fightUI!=null)
         {
-			fightUI.PowerPorgress(our, enemy);
+			fightUI.PowerProgress(our, enemy);
 		}
     }
 
