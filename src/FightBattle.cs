@@ -122,9 +122,9 @@ public class FightBattle : MonoBehaviour {
     //获取最近的目标
     public Transform GetClosestTarget(SoldierCamp camp, Vector3 pos) {
         Transform closest = null;
-        // The default camp value looks up the enemy list; any other camp gets our list, so each
+        // The Friendly camp looks up the enemy list; any other camp gets our list, so each
         // side targets the other.
-        List<FightSoldierProxy> curList = camp == default(SoldierCamp) ? enemyList : ourList;
+        List<FightSoldierProxy> curList = camp == SoldierCamp.Friendly ? enemyList : ourList;
         for (int i = 0; i < curList.Count; i ++ ) {
             if(closest == null) {
                 closest = curList[i].model;

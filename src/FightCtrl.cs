@@ -545,7 +545,7 @@ public class FightSoldierProxy : MonoBehaviour {
 		m_RvoCtrl.radius = 0.75f;
 		gameObject.SetActive (true);
 		SetAnim ("Run", true);
-		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial ((int)soldierCamp == 0 ? "ours" : "enemy");
+		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial (soldierCamp == SoldierCamp.Friendly ? "ours" : "enemy");
 		curTime = 0;
 		changeTime = 0;
 		hit = false;
@@ -565,7 +565,7 @@ public class FightSoldierProxy : MonoBehaviour {
 		m_collider.enabled = false;
 		m_RvoCtrl.enabled = false;
 		state = SoldierState.Dead;
-		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial ((int)soldierCamp == 0 ? "dead_our" : "dead_enemy");
+		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial (soldierCamp == SoldierCamp.Friendly ? "dead_our" : "dead_enemy");
 		// A forced death skips the ragdoll and the sinking animation and goes straight to
 		// recycling.
 		if (force) {
@@ -607,7 +607,7 @@ public class FightSoldierProxy : MonoBehaviour {
 		// The ragdoll is resurrected and the live material restored so the pooled object spawns
 		// clean next time.
 		puppetMaster.Resurrect ();
-		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial ((int)soldierCamp == 0 ? "ours" : "enemy");
+		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial (soldierCamp == SoldierCamp.Friendly ? "ours" : "enemy");
 		coDelay = StartCoroutine (RespawnDelay ());
 	}
 
