@@ -31,7 +31,7 @@ public class AreaView
     /// <summary>
     /// Stays zero until the area is unlocked, so a locked area shows no offline earnings.
     /// </summary>
-    private BigNumber offlineReward = new BigNumber(null, (0));
+    private BigNumber offlineReward = new BigNumber(null, 0);
 
     public AreaView(GameObject _go, AreaInfo _info, AreaInfo _preInfo, WorldView _worldView)
     {

@@ -12,7 +12,7 @@ public class BigNumAnimText : Text {
     string headStr = "";
     float showMoneyAddLerpRatio = 0.01f;
     float curAnimTime = 0f;
-    BigNumber curValue=new BigNumber((string)null,0), targetValue = new BigNumber((string)null,0), showValue=new BigNumber((string)null,0), lastValue=new BigNumber((string)null,0);
+    BigNumber curValue=new BigNumber(null,0), targetValue = new BigNumber(null,0), showValue=new BigNumber(null,0), lastValue=new BigNumber(null,0);
 
     bool skipAnim = true;
     BigNumber skipNumLimit = new BigNumber(3);

@@ -8,7 +8,7 @@ using UnityEngine;
 public class BigNumAnimTextMesh : MonoBehaviour
 {
     float showMoneyAddLerpRatio = 0.01f;
-    BigNumber curValue = new BigNumber((string)null, 0), targetValue = new BigNumber((string)null, 0);
+    BigNumber curValue = new BigNumber(null, 0), targetValue = new BigNumber(null, 0);
     BigNumber skipNumLimit = new BigNumber(3);
 
     /// <summary>

@@ -179,11 +179,11 @@ public class AreaArray
     {
         go = _go;
         int castleID;
-        foreach (var item in go.transform)
+        foreach (Transform item in go.transform)
         {
-            if (int.TryParse(((Transform)item).name, out castleID))
+            if (int.TryParse(item.name, out castleID))
             {
-                dic.Add(castleID, new ArrayPrefab(((Transform)item).gameObject));
+                dic.Add(castleID, new ArrayPrefab(item.gameObject));
             }
         }
     }

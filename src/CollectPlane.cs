@@ -80,7 +80,7 @@ public class CollectPlane : SingletonMonoBehavior<CollectPlane> {
     /// </summary>
     private void SuccessADCollectAll() {
         AreaOffline offline;
-        BigNumber paid = new BigNumber((string)null, 0);
+        BigNumber paid = new BigNumber(null, 0);
         for (int i = 0; i < viewList.Count; i++) {
             if (!viewList[i].isCurArea) {
                 offline = viewList[i].offline;
@@ -209,7 +209,7 @@ public class CollectPlane : SingletonMonoBehavior<CollectPlane> {
     /// The same instance is reused each refresh and zeroed first, so the per-second refresh
     /// allocates no new number.
     /// </summary>
-    BigNumber totalNum = new BigNumber((string)null, 0);
+    BigNumber totalNum = new BigNumber(null, 0);
 
     void RefreshTotal() {
         totalNum.SetNumber(0);
@@ -282,7 +282,7 @@ public class CollectView {
         go.SetActive(true);
     }
 
-    public BigNumber offLineReward = new BigNumber((string)null, 0);
+    public BigNumber offLineReward = new BigNumber(null, 0);
 
     public void ClearData() {
         go.SetActive(false);

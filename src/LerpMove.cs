@@ -59,7 +59,7 @@ public class LerpMove : MonoBehaviour {
         var raw = (PointerEventData)objs[0];
 
         prevMousePos = raw.position;
-        startMousePosition = (Vector3)raw.position;
+        startMousePosition = raw.position;
     }
 
     void CtrlDrag(params object[] objs) {
