@@ -111,7 +111,7 @@ public class CastleUI
         if (info != null && info.IsUnlock())
         {
             // Yellow when a manager speed factor other than 1 applies, green otherwise.
-            imgFill.color = ToolMgr.HtmlToColor(info.mgrLoadingSpeedFactor != 1f ? "FFE11E" : "1EFF7D"); ;
+            imgFill.color = ToolMgr.HtmlToColor(info.mgrLoadingSpeedFactor != 1f ? "FFE11E" : "1EFF7D");
             // The manual start button appears only with no manager and no progress running.
             btnClick.gameObject.SetActive(mgrInfo == null && progress <= 0);
             btnMgrClick.gameObject.SetActive(mgrInfo != null && mgrInfo.state == ManagerState.Idle);
@@ -325,7 +325,7 @@ public class CastleUI
                 enable = buildTimeInfo.CanTimeUnlock();
                 break;
             case TimeLockState.CountTime:
-                normalText = "-" + ToolMgr.GetTimeFormatDesc(buildTimeInfo.reducedPerRv, true) + "";
+                normalText = "-" + ToolMgr.GetTimeFormatDesc(buildTimeInfo.reducedPerRv, true);
                 spriteStr = "Icon_video";
                 enable = true;
                 break;

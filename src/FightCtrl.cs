@@ -513,8 +513,7 @@ public class FightSoldierProxy : MonoBehaviour {
 			return;
 		hit = false;
 		SetAnim ("Fight", false);
-		Transform newTarget = fightBattle.GetClosestTarget (soldierCamp, model.position);
-		target = newTarget;
+		target = fightBattle.GetClosestTarget (soldierCamp, model.position);
 		// Losing a target counts as victory only after the battle has started. Before that, a null
 		// target is retried on the next tick.
 		if (target == null && fightBattle.battleStart) {
