@@ -18,7 +18,7 @@ public class CameraCtrl : SingletonMonoBehavior<CameraCtrl>
 
     float progress = 0;
 
-    float distanceFacotr = 50;
+    float distanceFactor = 50;
 
     Transform trCamera;
     PathCreator cameraPath;

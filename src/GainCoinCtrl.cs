@@ -9,8 +9,8 @@ public class GainCoinCtrl : SingletonMonoBehavior<GainCoinCtrl> {
   public string color = "";
 
 	public void ShowStationCoin (BigNumber num, Vector3 pos) {
-		GainCoinProxy ggp = GetCoin ();
-		ggp.Show (num, pos);
+		GainCoinProxy coin = GetCoin ();
+		coin.Show (num, pos);
 	}
 
   /// <summary>
@@ -18,21 +18,21 @@ public class GainCoinCtrl : SingletonMonoBehavior<GainCoinCtrl> {
   /// use.
   /// </summary>
   private GainCoinProxy GetCoin() {
-    GainCoinProxy ggp = null;
+    GainCoinProxy coin = null;
     for (int i = 0; i < coinList.Count; i++) {
       if (!coinList[i].go.activeSelf) {
-        ggp = coinList[i];
+        coin = coinList[i];
         break;
       }
     }
-    if (ggp == null) {
+    if (coin == null) {
       GameObject container = ObjectPool.Instance.GetObj("Effect/coin");
-      ggp = new GainCoinProxy(container);
-      coinList.Add(ggp);
+      coin = new GainCoinProxy(container);
+      coinList.Add(coin);
     }
 
-    ggp.go.SetActive(true);
-    return ggp;
+    coin.go.SetActive(true);
+    return coin;
   }
 
   public void ShowFlyEffect(string strIcon, Vector3 start, Vector3 final, int count = 15) {
