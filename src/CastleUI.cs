@@ -225,11 +225,10 @@ public class CastleUI
     {
         if (info != null)
         {
-            // This local shadows the castle info field, so the field is reached through this.info.
-            MgrPostInfo info = ManagerMgr.Instance.GetPostInfo(this.info.areaID, ManagerPost.Castle);
-            if (info != null)
+            MgrPostInfo postInfo = ManagerMgr.Instance.GetPostInfo(info.areaID, ManagerPost.Castle);
+            if (postInfo != null)
             {
-                mgrInfo = info.GetManagerInfo(this.info.CurManagerSID);
+                mgrInfo = postInfo.GetManagerInfo(info.CurManagerSID);
                 if (mgrInfo != null)
                 {
                     ToolMgr.SetSprite(imgMgrIcon, mgrInfo.strSkillIcon, "UI", false);
