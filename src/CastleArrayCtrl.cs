@@ -115,9 +115,9 @@ public class CastleArrayCtrl : SingletonMonoBehavior<CastleArrayCtrl>
     private void InitDic()
     {
         int cID = 0;
-        foreach (KeyValuePair<int, Dictionary<int, int>> dic in RefCastle.dic)
+        foreach (KeyValuePair<int, Dictionary<int, int>> kv in RefCastle.dic)
         {
-            cID = dic.Key;
+            cID = kv.Key;
             arrayDic.Add(cID, new SoldierArray(cID));
         }
         RefreshDic();

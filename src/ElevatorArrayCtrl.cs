@@ -177,25 +177,25 @@ public class ElevatorArrayCtrl : SingletonMonoBehavior<ElevatorArrayCtrl>
     /// </summary>
     public void SoldierFight(Transform _leader)
     {
-        List<Transform> soldierList = new List<Transform>();
+        List<Transform> fightList = new List<Transform>();
         if (_leader != null)
         {
-            soldierList.Add(_leader);
+            fightList.Add(_leader);
         }
 
-        for (int i = 0; i < this.soldierList.Count; i++)
+        for (int i = 0; i < soldierList.Count; i++)
         {
-            this.soldierList[i].enabled = false;
-            soldierList.Add(this.soldierList[i].transform);
+            soldierList[i].enabled = false;
+            fightList.Add(soldierList[i].transform);
         }
 
         soldierCount = 0;
-        this.soldierList.Clear();
+        soldierList.Clear();
         ResetPoint();
 
-        if (soldierList.Count > 0)
+        if (fightList.Count > 0)
         {
-            Send.SendMsg(SendType.AddSoldierToFight, soldierList);
+            Send.SendMsg(SendType.AddSoldierToFight, fightList);
         }
         else
         {
