@@ -53,9 +53,9 @@ public class CastleArrayCtrl : SingletonMonoBehavior<CastleArrayCtrl>
 
     private void AddSoldierToCastleArray(params object[] objs)
     {
-        int casltID = (int)objs[0];
+        int castleID = (int)objs[0];
         int count = (int)objs[1];
-        SoldierArray soldierArray = GetSoldierArray(casltID);
+        SoldierArray soldierArray = GetSoldierArray(castleID);
         if (soldierArray != null)
         {
             soldierArray.Add(count);
@@ -115,9 +115,9 @@ public class CastleArrayCtrl : SingletonMonoBehavior<CastleArrayCtrl>
     private void InitDic()
     {
         int cID = 0;
-        foreach (KeyValuePair<int, Dictionary<int, int>> dic in RefCastle.dic)
+        foreach (KeyValuePair<int, Dictionary<int, int>> kv in RefCastle.dic)
         {
-            cID = dic.Key;
+            cID = kv.Key;
             arrayDic.Add(cID, new SoldierArray(cID));
         }
         RefreshDic();
@@ -179,11 +179,11 @@ public class AreaArray
     {
         go = _go;
         int castleID;
-        foreach (var item in go.transform)
+        foreach (Transform item in go.transform)
         {
-            if (int.TryParse(((Transform)item).name, out castleID))
+            if (int.TryParse(item.name, out castleID))
             {
-                dic.Add(castleID, new ArrayPrefab(((Transform)item).gameObject));
+                dic.Add(castleID, new ArrayPrefab(item.gameObject));
             }
         }
     }

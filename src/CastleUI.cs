@@ -111,7 +111,7 @@ public class CastleUI
         if (info != null && info.IsUnlock())
         {
             // Yellow when a manager speed factor other than 1 applies, green otherwise.
-            imgFill.color = ToolMgr.HtmlToColor(info.mgrLoadingSpeedFactor != 1f ? "FFE11E" : "1EFF7D"); ;
+            imgFill.color = ToolMgr.HtmlToColor(info.mgrLoadingSpeedFactor != 1f ? "FFE11E" : "1EFF7D");
             // The manual start button appears only with no manager and no progress running.
             btnClick.gameObject.SetActive(mgrInfo == null && progress <= 0);
             btnMgrClick.gameObject.SetActive(mgrInfo != null && mgrInfo.state == ManagerState.Idle);
@@ -225,11 +225,10 @@ public class CastleUI
     {
         if (info != null)
         {
-            // This local shadows the castle info field, so the field is reached through this.info.
-            MgrPostInfo info = ManagerMgr.Instance.GetPostInfo(this.info.areaID, ManagerPost.Castle);
-            if (info != null)
+            MgrPostInfo postInfo = ManagerMgr.Instance.GetPostInfo(info.areaID, ManagerPost.Castle);
+            if (postInfo != null)
             {
-                mgrInfo = info.GetManagerInfo(this.info.CurManagerSID);
+                mgrInfo = postInfo.GetManagerInfo(info.CurManagerSID);
                 if (mgrInfo != null)
                 {
                     ToolMgr.SetSprite(imgMgrIcon, mgrInfo.strSkillIcon, "UI", false);
@@ -314,7 +313,7 @@ public class CastleUI
     {
         if (buildTimeInfo == null) return;
         TimeLockState state = buildTimeInfo.timeLockState;
-        bool enble = true;
+        bool enable = true;
         string normalText = "";
         string spriteStr = "Icon_gold02";
         switch (state)
@@ -322,25 +321,25 @@ public class CastleUI
             case TimeLockState.Idle:
                 normalText = buildTimeInfo.timeLockCost.To3LengthString();
                 spriteStr = "Icon_gold02";
-                enble = buildTimeInfo.CanTimeUnlock();
+                enable = buildTimeInfo.CanTimeUnlock();
                 break;
             case TimeLockState.CountTime:
-                normalText = "-" + ToolMgr.GetTimeFormatDesc(buildTimeInfo.reducedPerRv, true) + "";
+                normalText = "-" + ToolMgr.GetTimeFormatDesc(buildTimeInfo.reducedPerRv, true);
                 spriteStr = "Icon_video";
-                enble = true;
+                enable = true;
                 break;
             case TimeLockState.Complete:
                 normalText = "Unlock";
                 spriteStr = "OK@2x";
-                enble = true;
+                enable = true;
                 break;
         }
         Util.SetText(txtNormal, normalText);
         // During the countdown the label stays white even when disabled, since it shows a time
         // value and not a price.
-        txtNormal.color = !enble && state != TimeLockState.CountTime ? Color.red : Color.white;
+        txtNormal.color = !enable && state != TimeLockState.CountTime ? Color.red : Color.white;
         ToolMgr.SetSprite(imgNormal, spriteStr, "UI", false);
-        btnNormal.enabled = enble;
+        btnNormal.enabled = enable;
         bool canCash = buildTimeInfo.CanCashReduce();
         txtSuperCash.text = new BigNumber((double)buildTimeInfo.GetSuperCashCost()).To3LengthString();
         txtSuperCash.color = canCash ? Color.white : Color.red;

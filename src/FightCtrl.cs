@@ -477,17 +477,17 @@ public class FightSoldierProxy : MonoBehaviour {
 		if (target != null) {
 			if (Vector3.Distance (model.position, target.position) <= closeDistance) {
 				if (!hit)
-					HitEmeny (true);
+					HitEnemy (true);
 			} else {
 				if (hit) {
-					HitEmeny (false);
+					HitEnemy (false);
 					FindTarget ();
 				}
 			}
 		}
 	}
 
-	private void HitEmeny (bool _hit) {
+	private void HitEnemy (bool _hit) {
 		if (state == SoldierState.Run)
 			return;
 		if (hit == _hit)
@@ -513,8 +513,7 @@ public class FightSoldierProxy : MonoBehaviour {
 			return;
 		hit = false;
 		SetAnim ("Fight", false);
-		Transform newTarget = fightBattle.GetClosestTarget (soldierCamp, model.position);
-		target = newTarget;
+		target = fightBattle.GetClosestTarget (soldierCamp, model.position);
 		// Losing a target counts as victory only after the battle has started. Before that, a null
 		// target is retried on the next tick.
 		if (target == null && fightBattle.battleStart) {
@@ -545,7 +544,7 @@ public class FightSoldierProxy : MonoBehaviour {
 		m_RvoCtrl.radius = 0.75f;
 		gameObject.SetActive (true);
 		SetAnim ("Run", true);
-		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial ((int)soldierCamp == 0 ? "ours" : "enemy");
+		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial (soldierCamp == SoldierCamp.Friendly ? "ours" : "enemy");
 		curTime = 0;
 		changeTime = 0;
 		hit = false;
@@ -565,7 +564,7 @@ public class FightSoldierProxy : MonoBehaviour {
 		m_collider.enabled = false;
 		m_RvoCtrl.enabled = false;
 		state = SoldierState.Dead;
-		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial ((int)soldierCamp == 0 ? "dead_our" : "dead_enemy");
+		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial (soldierCamp == SoldierCamp.Friendly ? "dead_our" : "dead_enemy");
 		// A forced death skips the ragdoll and the sinking animation and goes straight to
 		// recycling.
 		if (force) {
@@ -607,7 +606,7 @@ public class FightSoldierProxy : MonoBehaviour {
 		// The ragdoll is resurrected and the live material restored so the pooled object spawns
 		// clean next time.
 		puppetMaster.Resurrect ();
-		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial ((int)soldierCamp == 0 ? "ours" : "enemy");
+		m_mesh.sharedMaterial = ObjectPool.Instance.GetMaterial (soldierCamp == SoldierCamp.Friendly ? "ours" : "enemy");
 		coDelay = StartCoroutine (RespawnDelay ());
 	}
 
