@@ -51,7 +51,7 @@ public class BigUpgradeWindow : ADSelectWindow<BigUpgradeWindow>
         SDKManager.GetInstance().VideoSta = "升级面板奖励";
         // SuccessAD and FailAD are not called in this class; the pay-out happens only when
         // SuccessAD is called.
-        SDKManager.GetInstance().AdShowRequest_Unity(5, 3001);
+        SDKManager.GetInstance().AdShowRequest_Unity((int)ADType.BigUpgrade, 3001);
     }
 
     public void SuccessAD()
