@@ -65,7 +65,7 @@ public class AreaMgr : Singleton<AreaMgr>
 
         Singleton<OfflineMgr>.Instance.OnFocus(false);
         CurAreadID = areaID;
-        Singleton<WorldMgr>.Instance.CurWorlddID = RefArea.GetRef(CurAreadID).WorldID;
+        Singleton<WorldMgr>.Instance.CurWorldID = RefArea.GetRef(CurAreadID).WorldID;
         Send.SendMsg(SendType.AreaChange);
     }
 

@@ -42,7 +42,7 @@ public class CashItemInfo
         CashBackpack -= count;
 
         // Coins go to the current world, not to whichever area the bag came from.
-        CurrencyMgr.Instance.GetCoinInfo(WorldMgr.Instance.CurWorlddID).Add(GetIncome() * count);
+        CurrencyMgr.Instance.GetCoinInfo(WorldMgr.Instance.CurWorldID).Add(GetIncome() * count);
         TipCtrl.Instance.SaveTip("You Use:", GetDesc(), "Icon_gold02", "");
     }
 

@@ -75,7 +75,7 @@ public class CashItemMgr : Singleton<CashItemMgr>
         // The boost multiplies the global multiplier by this area's ad reward multiple.
         float boost = BoostMgr.Instance.totalMul * AdRewardMgr.Instance.GetRvTime(areaID).Multiple;
         List<int> idList = (from info in AreaMgr.Instance.AreaDic
-                            where info.Value.refArea.WorldID == WorldMgr.Instance.CurWorlddID
+                            where info.Value.refArea.WorldID == WorldMgr.Instance.CurWorldID
                             select info.Value.refArea.AreaID).ToList();
         for (int i = 0; i < idList.Count; i++)
         {

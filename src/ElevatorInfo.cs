@@ -446,7 +446,7 @@ public class ElevatorInfo
                             SingletonMonoBehavior<ElevatorArrayCtrl>.Instance.Reset();
                             var finalBoost = Singleton<BoostMgr>.Instance.totalMul;
                             var finalRV = Singleton<AdRewardMgr>.Instance.GetRvTime(Singleton<AreaMgr>.Instance.CurAreadID).Multiple;
-                            Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorlddID,
+                            Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorldID,
                             curNum * finalBoost * finalRV);
 
                             SingletonMonoBehavior<GainCoinCtrl>.Instance.ShowStationCoin(curNum, SingletonMonoBehavior<ElevatorCtrl>.Instance.lessor.transform.position);

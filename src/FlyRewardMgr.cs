@@ -66,7 +66,7 @@ public class FlyRewardMgr : Singleton<FlyRewardMgr>
     //User Collect
     public void GetReward()
     {
-        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorlddID, reward);
+        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorldID, reward);
 
         Send.SendMsg(SendType.CollectEffect);
     }

@@ -342,7 +342,7 @@ public class ManagerInfo
 
         // Full price back after an ad, half otherwise, e.g. 1000 becomes 500.
         Cost.SetNumber(Cost / (isAD ? 1 : 2));
-        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorlddID, Cost);
+        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorldID, Cost);
         // Only empties the slot; ManagerCount stays, so the next hire price does not drop.
         postInfo.RemoveManager(Sid);
 

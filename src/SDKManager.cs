@@ -513,7 +513,7 @@ public class SDKManager : MonoBehaviour
         {
             // Adds the current coin count of the current world, doubling it; for example, 500
             // coins become 1000.
-            Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorlddID, Singleton<CurrencyMgr>.Instance.GetCoinInfo(Singleton<WorldMgr>.Instance.CurWorlddID).curCoin);
+            Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorldID, Singleton<CurrencyMgr>.Instance.GetCoinInfo(Singleton<WorldMgr>.Instance.CurWorldID).curCoin);
             VideoSta = "";
         }
         if (VideoSta == "加钻石")

@@ -76,7 +76,7 @@ public class ShopGiftMgr : Singleton<ShopGiftMgr>
 
     void GetCashReward(RandomWindowType tipType) {
         BigNumber num = Singleton<CashItemMgr>.Instance.GetBaseIncome() *incomeTime;
-        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorlddID, num);
+        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorldID, num);
         BaseWindowWrapper<RandomTipWindow>.Instance.ShowTip(tipType, "You Get:", "+"+num.To3LengthString(), "Icon_gold02", "", "Mystery Boost");
     }
 

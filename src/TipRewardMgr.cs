@@ -174,7 +174,7 @@ public class TipRewardInfo
     {
         // Pays without checking canGetReward. Reset then empties the bar.
         BigNumber reward = GetReward() * (isAD ? adMul : 1);
-        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorlddID, reward);
+        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorldID, reward);
         
         Send.SendMsg(SendType.CollectEffect);
         Reset();

@@ -83,7 +83,7 @@ public class TopPanel : MonoBehaviour
     private void RefreshCoin()
     {
         // Shows the coin balance of the current world only.
-        txtCash.SetTarget(Singleton<CurrencyMgr>.Instance.GetCoinInfo(Singleton<WorldMgr>.Instance.CurWorlddID).curCoin);
+        txtCash.SetTarget(Singleton<CurrencyMgr>.Instance.GetCoinInfo(Singleton<WorldMgr>.Instance.CurWorldID).curCoin);
     }
 
     private void RefreshSuperCash()

@@ -157,7 +157,7 @@ public class VipRewardInfo
         var time = isAD ? adRewardTime : rewardTime;
         // The stored reward is overwritten with the scaled amount.
         reward = GetReward(time);
-        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorlddID, reward);
+        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorldID, reward);
 
         Send.SendMsg(SendType.CollectEffect);
         Leave();

@@ -6,7 +6,7 @@ public class WorldMgr : Singleton<WorldMgr>
     public Dictionary<int, WorldInfo> WorldDic = new Dictionary<int, WorldInfo>();
     string CUR_WORLD_ID_KEY = "CurWorldIDKey";
     int m_curWorldID;
-    public int CurWorlddID
+    public int CurWorldID
     {
         get
         {
