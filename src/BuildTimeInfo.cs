@@ -169,7 +169,7 @@ public class BuildTimeInfo
             TimeLock = false;
             return;
         }
-        timeLockCost.SetNumber(refBuildTime.CostNum, refBuildTime.CostUntis);
+        timeLockCost.SetNumber(refBuildTime.CostNum, refBuildTime.CostUnits);
         // The cost is doubled because two tickets are needed.
         timeLockCost.SetNumber(timeLockCost * 2);//实际要2张门票啊
         buildTime = refBuildTime.LockTime;

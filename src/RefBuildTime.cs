@@ -11,7 +11,7 @@ public class RefBuildTime : RefBase
     public int FromIndex;
     public int LockTime;
     public float CostNum;
-    public int CostUntis;
+    public int CostUnits;
     public int NumberOfRvPerHour;
     public int SecondsReducedPerRv;
     public int ToTier;
@@ -27,7 +27,7 @@ public class RefBuildTime : RefBase
         FromIndex = GetInt("FromIndex");
         LockTime = GetInt("LockTime");
         CostNum = GetFloat("CostNum");
-        CostUntis = GetInt("CostUntis");
+        CostUnits = GetInt("CostUntis");
         NumberOfRvPerHour = GetInt("NumberOfRvPerHour");
         SecondsReducedPerRv = GetInt("SecondsReducedPerRv");
         ToTier = GetInt("ToTier");
