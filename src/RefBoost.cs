@@ -34,12 +34,12 @@ public class RefBoost : RefBase {
     /// <summary>
     /// The argument is looked up against Index keys; an unknown key logs an error and returns null.
     /// </summary>
-    public static RefBoost GetRef(int worldID) {
+    public static RefBoost GetRef(int index) {
         RefBoost retObj = null;
-        if (cacheMap.TryGetValue(worldID, out retObj)) {
+        if (cacheMap.TryGetValue(index, out retObj)) {
             return retObj;
         } else {
-            if (retObj == null) Debug.LogError("error RefBoost key:" + worldID);
+            if (retObj == null) Debug.LogError("error RefBoost key:" + index);
             return retObj;
         }
     }

@@ -37,10 +37,10 @@ public class RefBuildTime : RefBase
     /// Returns the cached row for the key, or null after logging an error when the key is absent;
     /// callers must handle null.
     /// </summary>
-    public static RefBuildTime GetRef(int worldID)
+    public static RefBuildTime GetRef(int fromIndex)
     {
         RefBuildTime refCard = null;
-        if (cacheMap.TryGetValue(worldID, out refCard))
+        if (cacheMap.TryGetValue(fromIndex, out refCard))
         {
             return refCard;
         }
@@ -48,7 +48,7 @@ public class RefBuildTime : RefBase
         {
             if (refCard == null)
             {
-                Debug.LogError("error RefBuildTime key:" + worldID);
+                Debug.LogError("error RefBuildTime key:" + fromIndex);
             }
 
             return refCard;

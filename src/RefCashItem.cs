@@ -34,10 +34,10 @@ public class RefCashItem : RefBase
     /// Returns the row for the key, or logs an error and returns null when absent; callers must
     /// check for null.
     /// </summary>
-    public static RefCashItem GetRef(int worldID)
+    public static RefCashItem GetRef(int index)
     {
         RefCashItem refCard = null;
-        if (cacheMap.TryGetValue(worldID, out refCard))
+        if (cacheMap.TryGetValue(index, out refCard))
         {
             return refCard;
         }
@@ -45,7 +45,7 @@ public class RefCashItem : RefBase
         {
             if (refCard == null)
             {
-                Debug.LogError("error RefCashItem key:" + worldID);
+                Debug.LogError("error RefCashItem key:" + index);
             }
 
             return refCard;

@@ -50,10 +50,10 @@ public class RefElevator : RefBase
     /// <summary>
     /// Looks up by Level; logs an error and returns null when absent.
     /// </summary>
-    public static RefElevator GetRef(int worldID)
+    public static RefElevator GetRef(int level)
     {
         RefElevator refCard = null;
-        if (cacheMap.TryGetValue(worldID, out refCard))
+        if (cacheMap.TryGetValue(level, out refCard))
         {
             return refCard;
         }
@@ -61,7 +61,7 @@ public class RefElevator : RefBase
         {
             if (refCard == null)
             {
-                Debug.LogError("error RefElevator key:" + worldID);
+                Debug.LogError("error RefElevator key:" + level);
             }
 
             return refCard;

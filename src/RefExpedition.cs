@@ -33,10 +33,10 @@ public class RefExpedition : RefBase
     /// <summary>
     /// Returns the row for the rarity, or logs an error and returns null when it is absent.
     /// </summary>
-    public static RefExpedition GetRef(int worldID)
+    public static RefExpedition GetRef(int rarity)
     {
         RefExpedition refCard = null;
-        if (cacheMap.TryGetValue(worldID, out refCard))
+        if (cacheMap.TryGetValue(rarity, out refCard))
         {
             return refCard;
         }
@@ -44,7 +44,7 @@ public class RefExpedition : RefBase
         {
             if (refCard == null)
             {
-                Debug.LogError("error RefExpedition key:" + worldID);
+                Debug.LogError("error RefExpedition key:" + rarity);
             }
 
             return refCard;

@@ -28,18 +28,18 @@ public class RefExpeditionReward : RefBase
     }
 
     /// <summary>
-    /// The parameter is looked up as the Index column, despite its name.
+    /// Looks up by Index.
     /// </summary>
-    public static RefExpeditionReward GetRef(int areaID)
+    public static RefExpeditionReward GetRef(int index)
     {
         RefExpeditionReward data = null;
-        if (cacheMap.TryGetValue(areaID, out data))
+        if (cacheMap.TryGetValue(index, out data))
         {
             return data;
         }
         if (data == null)
         {
-            Debug.LogError("error RefExpeditionReward key:" + areaID);
+            Debug.LogError("error RefExpeditionReward key:" + index);
         }
         return data;
     }

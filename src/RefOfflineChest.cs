@@ -28,16 +28,16 @@ public class RefOfflineChest : RefBase
     /// <summary>
     /// Returns null and logs an error when no row has exactly this IdleTime.
     /// </summary>
-    public static RefOfflineChest GetRef(int areaID)
+    public static RefOfflineChest GetRef(int idleTime)
     {
         RefOfflineChest data = null;
-        if (cacheMap.TryGetValue(areaID, out data))
+        if (cacheMap.TryGetValue(idleTime, out data))
         {
             return data;
         }
         if (data == null)
         {
-            Debug.LogError("error RefOfflineChest key:" + areaID);
+            Debug.LogError("error RefOfflineChest key:" + idleTime);
         }
         return data;
     }
