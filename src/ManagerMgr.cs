@@ -605,37 +605,37 @@ public class MgrPostInfo
 
     private void RandomHire(bool autoAssign, int storeID)
     {
-        List<RefManager> manager = RefManager.postDic[post];
+        List<RefManager> managers = RefManager.postDic[post];
 
-        List<RefManager> manager1 = new List<RefManager>();
-        List<RefManager> manager2 = new List<RefManager>();
+        List<RefManager> purchasable = new List<RefManager>();
+        List<RefManager> inBuyOrder = new List<RefManager>();
 
-        for (int i = 0; i < manager.Count; i++)
+        for (int i = 0; i < managers.Count; i++)
         {
-            if (manager[i].CanPurchase == 1)
+            if (managers[i].CanPurchase == 1)
             {
-                manager1.Add(manager[i]);
+                purchasable.Add(managers[i]);
 
                 // A manager whose buy order matches the upcoming hire number is preferred, e.g.
                 // the third hire picks among buy order 3; otherwise any purchasable manager. At
                 // least one must have CanPurchase 1, or the random pick throws.
-                if (manager[i].ManagerBuyOrder == ManagerCount + 1)
+                if (managers[i].ManagerBuyOrder == ManagerCount + 1)
                 {
-                    manager2.Add(manager[i]);
+                    inBuyOrder.Add(managers[i]);
                 }
             }
         }
 
         int index = 0;
 
-        if (manager2.Count > 0)
+        if (inBuyOrder.Count > 0)
         {
-            index = manager2[UnityEngine.Random.Range(0, manager2.Count)].ManagerID;
+            index = inBuyOrder[UnityEngine.Random.Range(0, inBuyOrder.Count)].ManagerID;
             AddManager(index, autoAssign, storeID);
         }
         else
         {
-            index = manager1[UnityEngine.Random.Range(0, manager1.Count)].ManagerID;
+            index = purchasable[UnityEngine.Random.Range(0, purchasable.Count)].ManagerID;
             AddManager(index, autoAssign, storeID);
         }
     }
