@@ -127,13 +127,10 @@ public class TutorialMgr : Singleton<TutorialMgr>
     {
         // Counts as done once the index has reached the step and its data condition holds without
         // cost gating.
-        bool res =  TutorialIndex >= (int)type && CanShow(type,false);
-        return res;
+        return TutorialIndex >= (int)type && CanShow(type,false);
     }
 
     public TutorialType GetCurType() {
-        var type = TutorialType.Null;
-        type = (TutorialType)TutorialIndex;
-        return type;
+        return (TutorialType)TutorialIndex;
     }
 }
