@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class RefBuildTime : RefBase
 {
-    public static System.Collections.Generic.Dictionary<int, RefBuildTime> cacheMap = new System.Collections.Generic.Dictionary<int, RefBuildTime>();
+    public static Dictionary<int, RefBuildTime> cacheMap = new Dictionary<int, RefBuildTime>();
     public int FromIndex;
     public int LockTime;
     public float CostNum;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class RefCashItem : RefBase
 {
-    public static System.Collections.Generic.Dictionary<int, RefCashItem> cacheMap = new System.Collections.Generic.Dictionary<int, RefCashItem>();
+    public static Dictionary<int, RefCashItem> cacheMap = new Dictionary<int, RefCashItem>();
     public int Index;
     public string Name;
     public int RewardTime;

@@ -7,16 +7,16 @@ using UnityEngine;
 /// </summary>
 public class RefCastle : RefBase
 {
-    public static System.Collections.Generic.Dictionary<int, RefCastle> cacheMap = new System.Collections.Generic.Dictionary<int, RefCastle>();
+    public static Dictionary<int, RefCastle> cacheMap = new Dictionary<int, RefCastle>();
     /// <summary>
     /// Maps CastleID to a map of Level to Index, filled during loading so GetRefWithID can find a
     /// row without scanning.
     /// </summary>
-    public static System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<int, int>> dic = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<int, int>>();
+    public static Dictionary<int, Dictionary<int, int>> dic = new Dictionary<int, Dictionary<int, int>>();
     /// <summary>
     /// Maps CastleID to the levels flagged as major upgrades, in the order their rows were loaded.
     /// </summary>
-    public static System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<int>> bigUpdateDic = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<int>>();
+    public static Dictionary<int, List<int>> bigUpdateDic = new Dictionary<int, List<int>>();
     public int Index; // Index
     public int CastleID; // 城堡ID
     public int Level;//等级
@@ -55,7 +55,7 @@ public class RefCastle : RefBase
         // Creates the per-castle level map on the first row seen for this CastleID.
         if (!dic.ContainsKey(CastleID))
         {
-            dic.Add(CastleID, new System.Collections.Generic.Dictionary<int, int>());
+            dic.Add(CastleID, new Dictionary<int, int>());
         }
         
         //字典套字典, <城堡ID, <等级，Index>> 
@@ -67,7 +67,7 @@ public class RefCastle : RefBase
         {
             if (!bigUpdateDic.ContainsKey(CastleID))
             {
-                bigUpdateDic.Add(CastleID, new System.Collections.Generic.List<int>());
+                bigUpdateDic.Add(CastleID, new List<int>());
             }
 
             bigUpdateDic[CastleID].Add(Level);

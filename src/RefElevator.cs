@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public class RefElevator : RefBase
 {
-    public static System.Collections.Generic.Dictionary<int, RefElevator> cacheMap = new System.Collections.Generic.Dictionary<int, RefElevator>();
+    public static Dictionary<int, RefElevator> cacheMap = new Dictionary<int, RefElevator>();
     /// <summary>
     /// Levels whose BigUpdate is 1, appended in load order; repeated loads add entries again, since
     /// nothing clears this list.
     /// </summary>
-    public static System.Collections.Generic.List<int> bigUpdateList = new System.Collections.Generic.List<int>();
+    public static List<int> bigUpdateList = new List<int>();
     public int Level;   //电梯等级
     public float CapacityNum;   //电梯的容纳人数(可搭载的军队数量)
     public int CapacityUnits;

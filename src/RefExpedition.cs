@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class RefExpedition : RefBase
 {
-    public static System.Collections.Generic.Dictionary<int, RefExpedition> cacheMap = new System.Collections.Generic.Dictionary<int, RefExpedition>();
+    public static Dictionary<int, RefExpedition> cacheMap = new Dictionary<int, RefExpedition>();
     public int Rarity;
     public string ExpeditionName;
     public string ColorStr;    // 颜色字符串
