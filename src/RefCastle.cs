@@ -103,12 +103,12 @@ public class RefCastle : RefBase
     {
         RefCastle refCard = null;
        
-        Dictionary<int, int> value = new Dictionary<int, int>();
-        if (dic.TryGetValue(castleID, out value))
+        Dictionary<int, int> levelToIndex;
+        if (dic.TryGetValue(castleID, out levelToIndex))
         {
-            if (value.ContainsKey(level))
+            if (levelToIndex.ContainsKey(level))
             {
-                refCard = GetRef(value[level]);
+                refCard = GetRef(levelToIndex[level]);
             }
         }
 
