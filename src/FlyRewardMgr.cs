@@ -74,7 +74,7 @@ public class FlyRewardMgr : Singleton<FlyRewardMgr>
     public BigNumber CountReward()
     {
         // Five minutes of base income before the random offset, e.g. 10 per second gives 3000.
-        reward.SetNumber(Singleton<CashItemMgr>.Instance.GetBaseIncome() * (double)rewardTime);
+        reward.SetNumber(Singleton<CashItemMgr>.Instance.GetBaseIncome() * rewardTime);
         reward.SetNumber(Singleton<ToolMgr>.Instance.RandomOffset(reward));
 
         return reward;
