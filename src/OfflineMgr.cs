@@ -119,11 +119,11 @@ public class OfflineMgr : Singleton<OfflineMgr>
         }
     }
 
-    public void OnFocus(bool force)
+    public void OnFocus(bool focus)
     {
         int curAreaID = Singleton<AreaMgr>.Instance.CurAreadID;
 
-        if (force)
+        if (focus)
         {
             OpenAreaOffline(curAreaID);
         }
