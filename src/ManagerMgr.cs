@@ -91,12 +91,12 @@ public class ManagerInfo
         }
     }
 
-    public ManagerInfo(MgrPostInfo _info, int _listIndex)
+    public ManagerInfo(MgrPostInfo _info, int _sid)
     {
         postInfo = _info;
         areaID = postInfo.areaID;
         post = postInfo.post;
-        Sid = _listIndex;
+        Sid = _sid;
 
         m_index = LocalSave.GetInt(MANAGER_INDEX_KEY + areaID + "_" + post + "_" + Sid, 0);
         // long.Parse throws if the saved text is not a whole number.
