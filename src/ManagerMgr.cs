@@ -91,12 +91,12 @@ public class ManagerInfo
         }
     }
 
-    public ManagerInfo(MgrPostInfo _info, int _listIndex)
+    public ManagerInfo(MgrPostInfo _info, int _sid)
     {
         postInfo = _info;
         areaID = postInfo.areaID;
         post = postInfo.post;
-        Sid = _listIndex;
+        Sid = _sid;
 
         m_index = LocalSave.GetInt(MANAGER_INDEX_KEY + areaID + "_" + post + "_" + Sid, 0);
         // long.Parse throws if the saved text is not a whole number.
@@ -342,7 +342,7 @@ public class ManagerInfo
 
         // Full price back after an ad, half otherwise, e.g. 1000 becomes 500.
         Cost.SetNumber(Cost / (isAD ? 1 : 2));
-        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorlddID, Cost);
+        Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorldID, Cost);
         // Only empties the slot; ManagerCount stays, so the next hire price does not drop.
         postInfo.RemoveManager(Sid);
 
@@ -605,37 +605,37 @@ public class MgrPostInfo
 
     private void RandomHire(bool autoAssign, int storeID)
     {
-        List<RefManager> manager = RefManager.postDic[post];
+        List<RefManager> managers = RefManager.postDic[post];
 
-        List<RefManager> manager1 = new List<RefManager>();
-        List<RefManager> manager2 = new List<RefManager>();
+        List<RefManager> purchasable = new List<RefManager>();
+        List<RefManager> inBuyOrder = new List<RefManager>();
 
-        for (int i = 0; i < manager.Count; i++)
+        for (int i = 0; i < managers.Count; i++)
         {
-            if (manager[i].CanPurchase == 1)
+            if (managers[i].CanPurchase == 1)
             {
-                manager1.Add(manager[i]);
+                purchasable.Add(managers[i]);
 
                 // A manager whose buy order matches the upcoming hire number is preferred, e.g.
                 // the third hire picks among buy order 3; otherwise any purchasable manager. At
                 // least one must have CanPurchase 1, or the random pick throws.
-                if (manager[i].ManagerBuyOrder == ManagerCount + 1)
+                if (managers[i].ManagerBuyOrder == ManagerCount + 1)
                 {
-                    manager2.Add(manager[i]);
+                    inBuyOrder.Add(managers[i]);
                 }
             }
         }
 
         int index = 0;
 
-        if (manager2.Count > 0)
+        if (inBuyOrder.Count > 0)
         {
-            index = manager2[UnityEngine.Random.Range(0, manager2.Count)].ManagerID;
+            index = inBuyOrder[UnityEngine.Random.Range(0, inBuyOrder.Count)].ManagerID;
             AddManager(index, autoAssign, storeID);
         }
         else
         {
-            index = manager1[UnityEngine.Random.Range(0, manager1.Count)].ManagerID;
+            index = purchasable[UnityEngine.Random.Range(0, purchasable.Count)].ManagerID;
             AddManager(index, autoAssign, storeID);
         }
     }

@@ -7,11 +7,11 @@ using UnityEngine;
 /// </summary>
 public class RefBuildTime : RefBase
 {
-    public static System.Collections.Generic.Dictionary<int, RefBuildTime> cacheMap = new System.Collections.Generic.Dictionary<int, RefBuildTime>();
+    public static Dictionary<int, RefBuildTime> cacheMap = new Dictionary<int, RefBuildTime>();
     public int FromIndex;
     public int LockTime;
     public float CostNum;
-    public int CostUntis;
+    public int CostUnits;
     public int NumberOfRvPerHour;
     public int SecondsReducedPerRv;
     public int ToTier;
@@ -27,7 +27,7 @@ public class RefBuildTime : RefBase
         FromIndex = GetInt("FromIndex");
         LockTime = GetInt("LockTime");
         CostNum = GetFloat("CostNum");
-        CostUntis = GetInt("CostUntis");
+        CostUnits = GetInt("CostUntis");
         NumberOfRvPerHour = GetInt("NumberOfRvPerHour");
         SecondsReducedPerRv = GetInt("SecondsReducedPerRv");
         ToTier = GetInt("ToTier");
@@ -37,10 +37,10 @@ public class RefBuildTime : RefBase
     /// Returns the cached row for the key, or null after logging an error when the key is absent;
     /// callers must handle null.
     /// </summary>
-    public static RefBuildTime GetRef(int worldID)
+    public static RefBuildTime GetRef(int fromIndex)
     {
         RefBuildTime refCard = null;
-        if (cacheMap.TryGetValue(worldID, out refCard))
+        if (cacheMap.TryGetValue(fromIndex, out refCard))
         {
             return refCard;
         }
@@ -48,7 +48,7 @@ public class RefBuildTime : RefBase
         {
             if (refCard == null)
             {
-                Debug.LogError("error RefBuildTime key:" + worldID);
+                Debug.LogError("error RefBuildTime key:" + fromIndex);
             }
 
             return refCard;

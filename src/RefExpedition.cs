@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class RefExpedition : RefBase
 {
-    public static System.Collections.Generic.Dictionary<int, RefExpedition> cacheMap = new System.Collections.Generic.Dictionary<int, RefExpedition>();
+    public static Dictionary<int, RefExpedition> cacheMap = new Dictionary<int, RefExpedition>();
     public int Rarity;
     public string ExpeditionName;
     public string ColorStr;    // 颜色字符串
@@ -33,10 +33,10 @@ public class RefExpedition : RefBase
     /// <summary>
     /// Returns the row for the rarity, or logs an error and returns null when it is absent.
     /// </summary>
-    public static RefExpedition GetRef(int worldID)
+    public static RefExpedition GetRef(int rarity)
     {
         RefExpedition refCard = null;
-        if (cacheMap.TryGetValue(worldID, out refCard))
+        if (cacheMap.TryGetValue(rarity, out refCard))
         {
             return refCard;
         }
@@ -44,7 +44,7 @@ public class RefExpedition : RefBase
         {
             if (refCard == null)
             {
-                Debug.LogError("error RefExpedition key:" + worldID);
+                Debug.LogError("error RefExpedition key:" + rarity);
             }
 
             return refCard;
