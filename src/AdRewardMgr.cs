@@ -198,7 +198,7 @@ public class RvTime
 
     private bool IsThisArea()
     {
-        return areaID == Singleton<AreaMgr>.Instance.CurAreadID;
+        return areaID == Singleton<AreaMgr>.Instance.CurAreaID;
     }
 
     public void QuitGame()

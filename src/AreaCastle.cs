@@ -70,7 +70,7 @@ public class AreaCastle
 
     public bool IsThisArea()
     {
-        return refArea.AreaID == AreaMgr.Instance.CurAreadID;
+        return refArea.AreaID == AreaMgr.Instance.CurAreaID;
     }
 
     public void Respawn()

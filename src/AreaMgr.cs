@@ -4,7 +4,7 @@ public class AreaMgr : Singleton<AreaMgr>
 {
     string CUR_AREA_ID_KEY = "CurAreaIDKey";
     int m_curAreaID;
-    public int CurAreadID
+    public int CurAreaID
     {
         get
         {
@@ -60,12 +60,12 @@ public class AreaMgr : Singleton<AreaMgr>
     {
         if (!AreaDic.ContainsKey(areaID))
             return;
-        if (CurAreadID == areaID)
+        if (CurAreaID == areaID)
             return;
 
         Singleton<OfflineMgr>.Instance.OnFocus(false);
-        CurAreadID = areaID;
-        Singleton<WorldMgr>.Instance.CurWorldID = RefArea.GetRef(CurAreadID).WorldID;
+        CurAreaID = areaID;
+        Singleton<WorldMgr>.Instance.CurWorldID = RefArea.GetRef(CurAreaID).WorldID;
         Send.SendMsg(SendType.AreaChange);
     }
 

@@ -112,7 +112,7 @@ public class AreaOffline
     /// <param name="time"></param>
     private void CountOffLineReward(long time)
     {
-        BigNumber baseIncome = Singleton<OfflineMgr>.Instance.GetBaseOfflineIncom(areaID, false);//读取每秒的收入
+        BigNumber baseIncome = Singleton<OfflineMgr>.Instance.GetBaseOfflineIncome(areaID, false);//读取每秒的收入
         // With no income the method returns before touching OffLineTime or OffLineReward, so
         // earlier values stay.
         if (baseIncome.Number <= 0) return;

@@ -79,7 +79,7 @@ public class AreaView
            
         }
         txtCurCoin.text = offlineReward.To3LengthString();
-        isCurArea = info.refArea.AreaID == AreaMgr.Instance.CurAreadID;
+        isCurArea = info.refArea.AreaID == AreaMgr.Instance.CurAreaID;
         imgSelect.gameObject.SetActive(isCurArea);
         // The earnings badge is shown only on unlocked areas that are not the current one.
         imgCur.gameObject.SetActive(!isCurArea && info.IsUnlock);

@@ -260,7 +260,7 @@ public class BuildTimeInfo
 
     public bool IsThisArea()
     {
-        return areaID == AreaMgr.Instance.CurAreadID;
+        return areaID == AreaMgr.Instance.CurAreaID;
     }
 
     /// <summary>

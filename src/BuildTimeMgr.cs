@@ -65,7 +65,7 @@ public class BuildTimeMgr : Singleton<BuildTimeMgr>
     public void Update()
     {
         // Only the current area's timers tick; the others stay frozen until it is selected.
-        List<BuildTimeInfo> infoList = infoDic[Singleton<AreaMgr>.Instance.CurAreadID];
+        List<BuildTimeInfo> infoList = infoDic[Singleton<AreaMgr>.Instance.CurAreaID];
         for (int i = 0; i < infoList.Count; i++)
         {
             infoList[i].Update();

@@ -71,7 +71,7 @@ public class CashItemMgr : Singleton<CashItemMgr>
     {
         BigNumber baseIncome = new BigNumber();
 
-        int areaID = AreaMgr.Instance.CurAreadID;
+        int areaID = AreaMgr.Instance.CurAreaID;
         // The boost multiplies the global multiplier by this area's ad reward multiple.
         float boost = BoostMgr.Instance.totalMul * AdRewardMgr.Instance.GetRvTime(areaID).Multiple;
         List<int> idList = (from info in AreaMgr.Instance.AreaDic
@@ -89,7 +89,7 @@ public class CashItemMgr : Singleton<CashItemMgr>
     BigNumber GetSqrtBoosts(int areaID, float boostFactor)
     {
         BigNumber result = new BigNumber();
-        result.SetNumber(OfflineMgr.Instance.GetBaseOfflineIncom(areaID, true));
+        result.SetNumber(OfflineMgr.Instance.GetBaseOfflineIncome(areaID, true));
         // The boost is applied at its square root, and only when it is above 1, so income never
         // drops. Example: a boost of 4 doubles income.
         if (boostFactor > 1.0f)

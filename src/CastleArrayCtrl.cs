@@ -148,7 +148,7 @@ public class CastleArrayCtrl : SingletonMonoBehavior<CastleArrayCtrl>
     /// </summary>
     private AreaArray GetArray()
     {
-        int areaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        int areaID = Singleton<AreaMgr>.Instance.CurAreaID;
         if (!arrayPrefabDic.ContainsKey(areaID))
         {
             GameObject obj = SingletonMonoBehavior<ObjectPool>.Instance.GetObj("Array/" + areaID);

@@ -233,7 +233,7 @@ public class CastleCtrl : SingletonMonoBehavior<CastleCtrl>
         // reuse.
         foreach (KeyValuePair<int, AreaCastleProxy> kv in areaCastleDic)
         {
-            kv.Value.go.SetActive(kv.Key == Singleton<AreaMgr>.Instance.CurAreadID);
+            kv.Value.go.SetActive(kv.Key == Singleton<AreaMgr>.Instance.CurAreaID);
         }
     }
 
@@ -241,7 +241,7 @@ public class CastleCtrl : SingletonMonoBehavior<CastleCtrl>
 
     private AreaCastleProxy GetAreaCastle()
     {
-        int areaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        int areaID = Singleton<AreaMgr>.Instance.CurAreaID;
         if (!areaCastleDic.ContainsKey(areaID))
         {
             // The pool key is built from the area id, e.g. area 3 becomes "Area/Area_3".

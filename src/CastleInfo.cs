@@ -259,7 +259,7 @@ public class CastleInfo {
         BigNumber income = new BigNumber(null, 0);
         // With zero income the price stays 0. Otherwise it is 0.65*(Cost/income)^0.65, at least
         // 10. Example: a ratio of 1 gives 0.65, raised to 10.
-        income.SetNumber(Singleton<OfflineMgr>.Instance.GetBaseOfflineIncom(areaID, true) / Singleton<OfflineMgr>.Instance.idleFactor);
+        income.SetNumber(Singleton<OfflineMgr>.Instance.GetBaseOfflineIncome(areaID, true) / Singleton<OfflineMgr>.Instance.idleFactor);
         if (income.Number > 0) {
             cost = Math.Pow((Cost / income).ToDouble(), 0.65f) * 0.65f;
             cost = Math.Max(cost, 10);
@@ -515,7 +515,7 @@ public class CastleInfo {
     /// </summary>
     public void Damage(BigNumber value) {
         float boostMul = Singleton<BoostMgr>.Instance.totalMul;
-        float adMul = Singleton<AdRewardMgr>.Instance.GetRvTime(Singleton<AreaMgr>.Instance.CurAreadID).Multiple;
+        float adMul = Singleton<AdRewardMgr>.Instance.GetRvTime(Singleton<AreaMgr>.Instance.CurAreaID).Multiple;
         Singleton<CurrencyMgr>.Instance.AddCoin(areaCastle.refArea.WorldID, value * boostMul * adMul);
         if (!IsNeutral) {
             // Damage equal to the remaining HP is enough to make the castle neutral.

@@ -71,7 +71,7 @@ public class CastleMgr : Singleton<CastleMgr> {
     /// is not shown.
     /// </summary>
     public void Update() {
-        areaCastleDic[Singleton<AreaMgr>.Instance.CurAreadID].Update();
+        areaCastleDic[Singleton<AreaMgr>.Instance.CurAreaID].Update();
     }
     public List<int> GetCastleList(int areaID) {
         if (!areaCastleDic.ContainsKey(areaID))

@@ -90,7 +90,7 @@ public class CastleProxy {
 
     void SetData()
     {
-        castleInfo = CastleMgr.Instance.GetCastleInfo(AreaMgr.Instance.CurAreadID, castleID);
+        castleInfo = CastleMgr.Instance.GetCastleInfo(AreaMgr.Instance.CurAreaID, castleID);
         if (castleInfo == null) {
             Debug.Log("【Castle】Not Found Info :" + castleID);
             return;
@@ -181,7 +181,7 @@ public class CastleProxy {
     public void SetMgr()
     {
         if (castleInfo == null) return;
-        int curAreaID = AreaMgr.Instance.CurAreadID;
+        int curAreaID = AreaMgr.Instance.CurAreaID;
         int curManagerSid = castleInfo.CurManagerSID;
 
         // When the assigned manager changes, the old model is dropped so that a fresh one is taken

@@ -73,7 +73,7 @@ public class CastleUI
     {
         castleID = _castleID;
         go.transform.position = pos + offset;
-        info = CastleMgr.Instance.GetCastleInfo(AreaMgr.Instance.CurAreadID, castleID);
+        info = CastleMgr.Instance.GetCastleInfo(AreaMgr.Instance.CurAreaID, castleID);
         Reset();
         SetMgr();
         SetProgress(0);
@@ -267,7 +267,7 @@ public class CastleUI
             unlock.gameObject.SetActive(isUnlock);
             if (isUnlock)
             {
-                buildTimeInfo = BuildTimeMgr.Instance.GetCurInfo(AreaMgr.Instance.CurAreadID);
+                buildTimeInfo = BuildTimeMgr.Instance.GetCurInfo(AreaMgr.Instance.CurAreaID);
                 // The build timer shows only on the castle that owns the area's current build
                 // slot.
                 imgBuildFill.transform.parent.gameObject.SetActive(info.TimeLock && buildTimeInfo.castleID == castleID);

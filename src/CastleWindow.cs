@@ -51,7 +51,7 @@ public class CastleWindow : UpgradeWindow<CastleWindow>
     /// </summary>
     protected override void OnPreOpen()
     {
-        castleInfo = Singleton<CastleMgr>.Instance.GetCastleInfo(Singleton<AreaMgr>.Instance.CurAreadID, castleID);
+        castleInfo = Singleton<CastleMgr>.Instance.GetCastleInfo(Singleton<AreaMgr>.Instance.CurAreaID, castleID);
         base.OnPreOpen();
         GetCanLvUpCount();
         RefreshInfo();

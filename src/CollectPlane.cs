@@ -275,7 +275,7 @@ public class CollectView {
         info = _info;
         offline = Singleton<OfflineMgr>.Instance.GetAreaOffline(info.refArea.AreaID);
         rvTime = Singleton<AdRewardMgr>.Instance.GetRvTime(info.refArea.AreaID);
-        isCurArea = Singleton<AreaMgr>.Instance.CurAreadID == info.refArea.AreaID;
+        isCurArea = Singleton<AreaMgr>.Instance.CurAreaID == info.refArea.AreaID;
         txtTitle.gameObject.SetActive(isCurArea);
         imgCoin.gameObject.SetActive(!isCurArea);
         Refresh();

@@ -145,7 +145,7 @@ public class ElevatorCtrl : SingletonMonoBehavior<ElevatorCtrl> {
                 infoUI.gameObject.SetActive(false);
                 Util.AddMissingComponent<FightFlagProxy>(lessor.transform);
                 arrayCtrl.SoldierFight(lessor.transform);
-                CastleInfo castleInfo = CastleMgr.Instance.GetCastleInfo(AreaMgr.Instance.CurAreadID, SingletonMonoBehavior<FightCtrl>.Instance.curCastleID);
+                CastleInfo castleInfo = CastleMgr.Instance.GetCastleInfo(AreaMgr.Instance.CurAreaID, SingletonMonoBehavior<FightCtrl>.Instance.curCastleID);
                 if (!castleInfo.IsNeutral)
                 {
                     Send.SendMsg(SendType.ShowDialogUI, new object[4] { lessor.transform.position + new Vector3(6, 0, 5), RefLanguage.GetValue("Fight"), "popfight",  0f });
@@ -184,7 +184,7 @@ public class ElevatorCtrl : SingletonMonoBehavior<ElevatorCtrl> {
     void GetLessor()
     {
         lessor = ObjectPool.Instance.GetObj("Elevator/flagModel");
-        Util.AddMissingComponent<ModelClickProxy>(lessor).Set(SendType.ElevatorClick, AreaMgr.Instance.CurAreadID);
+        Util.AddMissingComponent<ModelClickProxy>(lessor).Set(SendType.ElevatorClick, AreaMgr.Instance.CurAreaID);
         model = Util.GetChildControl<Transform>(lessor, "model");
         anim = Util.GetChildControl<Animator>(lessor, "model");
         anim.Rebind();
@@ -210,13 +210,13 @@ public class ElevatorCtrl : SingletonMonoBehavior<ElevatorCtrl> {
         lessor.transform.position = curPath.path.GetPoint(0, EndOfPathInstruction.Stop);
         lessor.gameObject.SetActive(true);
         state = ElevatorState.Idle;
-        elevatorInfo = ElevatorMgr.Instance.GetInfo(AreaMgr.Instance.CurAreadID);
+        elevatorInfo = ElevatorMgr.Instance.GetInfo(AreaMgr.Instance.CurAreaID);
         // The coin display starts at zero and the loading bar starts empty (hidden).
         RefreshUI(new BigNumber(null, 0), 0);
     }
 
     void ChangePath() {
-        int areaID = AreaMgr.Instance.CurAreadID;
+        int areaID = AreaMgr.Instance.CurAreaID;
         // Throws KeyNotFoundException when the current area has no matching path child.
         curPath = pathDic[areaID];
         foreach (KeyValuePair<int, PathCreator> kv in pathDic) {

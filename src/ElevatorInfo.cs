@@ -244,7 +244,7 @@ public class ElevatorInfo
 
     public bool IsThisArea()
     {
-        return (areaID == Singleton<AreaMgr>.Instance.CurAreadID);
+        return (areaID == Singleton<AreaMgr>.Instance.CurAreaID);
     }
 
     public bool IsMax()
@@ -443,7 +443,7 @@ public class ElevatorInfo
                             // current world and then starts over.
                             SingletonMonoBehavior<ElevatorArrayCtrl>.Instance.Reset();
                             var finalBoost = Singleton<BoostMgr>.Instance.totalMul;
-                            var finalRV = Singleton<AdRewardMgr>.Instance.GetRvTime(Singleton<AreaMgr>.Instance.CurAreadID).Multiple;
+                            var finalRV = Singleton<AdRewardMgr>.Instance.GetRvTime(Singleton<AreaMgr>.Instance.CurAreaID).Multiple;
                             Singleton<CurrencyMgr>.Instance.AddCoin(Singleton<WorldMgr>.Instance.CurWorldID,
                             curNum * finalBoost * finalRV);
 

@@ -84,7 +84,7 @@ public class ElevatorMgr : Singleton<ElevatorMgr>
 
     void FightEnd(params object[] objs)
     {
-        int areaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        int areaID = Singleton<AreaMgr>.Instance.CurAreaID;
         if (infoDic.ContainsKey(areaID))
         {
             infoDic[areaID].RespawnElevator();
@@ -143,7 +143,7 @@ public class ElevatorMgr : Singleton<ElevatorMgr>
     {
         // Only the current area is simulated each frame. Indexing directly throws if that area has
         // no entry.
-        infoDic[Singleton<AreaMgr>.Instance.CurAreadID].Update();
+        infoDic[Singleton<AreaMgr>.Instance.CurAreaID].Update();
     }
     public float GetSpeed(int areaID)
     {

@@ -26,7 +26,7 @@ public class ElevatorWindow : UpgradeWindow<ElevatorWindow> {
         base.OnPreOpen();
         // The info must be fetched before the refresh calls below, since every one of them reads
         // elevatorInfo.
-        elevatorInfo = Singleton<ElevatorMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreadID);
+        elevatorInfo = Singleton<ElevatorMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreaID);
         GetCanLvUpCount();
         RefreshInfo();
         RefreshCost();

@@ -242,7 +242,7 @@ public class FightBattle : MonoBehaviour {
                 break;
             case SoldierCamp.Enemy:
                 enemyList.Add(proxy);
-                proxy.ShowWeapon(CastleMgr.Instance.GetWeaponID(AreaMgr.Instance.CurAreadID, index));
+                proxy.ShowWeapon(CastleMgr.Instance.GetWeaponID(AreaMgr.Instance.CurAreaID, index));
                 break;
         }
         AddTotal(proxy);

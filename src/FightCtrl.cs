@@ -29,7 +29,7 @@ public partial class FightCtrl : SingletonMonoBehavior<FightCtrl> {
 	private float maxFightTime = 20f;
 
 	public void InitCtrl () {
-		areaID = AreaMgr.Instance.CurAreadID;
+		areaID = AreaMgr.Instance.CurAreaID;
 		GetCurFightCastle ();
 		InitMsg ();
 	}
@@ -113,7 +113,7 @@ public partial class FightCtrl : SingletonMonoBehavior<FightCtrl> {
 	}
 
 	private void Reset (object[] objs) {
-		areaID = AreaMgr.Instance.CurAreadID;
+		areaID = AreaMgr.Instance.CurAreaID;
 		Reset ();
 	}
   #endregion
@@ -636,7 +636,7 @@ public class FightSoldierProxy : MonoBehaviour {
 
 	#region Weapon
 	public void ShowWeapon (int weaponIndex) {
-		int areaID = AreaMgr.Instance.CurAreadID;
+		int areaID = AreaMgr.Instance.CurAreaID;
 
 		// An index past the end selects the last weapon.
 		weaponIndex = weaponIndex >= weaponList.Count ? weaponList.Count - 1 : weaponIndex;

@@ -66,7 +66,7 @@ public class GainCoinProxy {
 
 	public void Show (BigNumber value, Vector3 pos) {
 		float totalCollectMulti = BoostMgr.Instance.totalMul;
-		float currAreaMulti = AdRewardMgr.Instance.GetRvTime (AreaMgr.Instance.CurAreadID).Multiple;
+		float currAreaMulti = AdRewardMgr.Instance.GetRvTime (AreaMgr.Instance.CurAreaID).Multiple;
 		GainCoinCtrl.Instance.color = "FFFFFF";
 		// The multiplier suffix appears only when the combined boost differs from 1, for example "
 		// x4" for boosts of 2 and 2.

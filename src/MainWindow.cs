@@ -255,7 +255,7 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
     void OnVipClick()
     {
         SingletonMonoBehavior<SoundMgr>.Instance.PlaySound("click");
-        VipRewardInfo info = Singleton<VipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreadID);
+        VipRewardInfo info = Singleton<VipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreaID);
         if (info != null)
             info.Click();
     }
@@ -275,7 +275,7 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
     }
     void RefreshBoostBtn()
     {
-        float rvMul = Singleton<AdRewardMgr>.Instance.GetRvTime(Singleton<AreaMgr>.Instance.CurAreadID).Multiple;
+        float rvMul = Singleton<AdRewardMgr>.Instance.GetRvTime(Singleton<AreaMgr>.Instance.CurAreaID).Multiple;
         // The ad multiplier badge only shows when the current area's video multiplier is not
         // exactly 1.
         trAdMul.gameObject.SetActive(rvMul != 1);
@@ -317,7 +317,7 @@ public class MainWindow : BaseWindowWrapper<MainWindow>
         // Any running slide is completed first, so the button ends enabled in place or hidden.
         if (tweenerVip != null)
             tweenerVip.Kill(true);
-        VipRewardInfo info = Singleton<VipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreadID);
+        VipRewardInfo info = Singleton<VipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreaID);
         if (info != null)
         {
             if (info.CanClick())

@@ -454,7 +454,7 @@ public class ManagerMgr : Singleton<ManagerMgr>
     public void Update()
     {
         // Only posts of the current area tick.
-        areaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        areaID = Singleton<AreaMgr>.Instance.CurAreaID;
         if (postDic.ContainsKey(areaID))
         {
             for (int i = 0; i < postDic[areaID].Count; i++)

@@ -181,7 +181,7 @@ public class ManagerPanel : MonoBehaviour
     public void SetPost(int _castleID = 0)
     {
         curCastleID = _castleID;
-        int areaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        int areaID = Singleton<AreaMgr>.Instance.CurAreaID;
         curPostInfo = Singleton<ManagerMgr>.Instance.GetPostInfo(areaID, curPost);
         switch (curPost)
         {

@@ -71,7 +71,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
 
     private void AreaChange(object[] objs)
     {
-        OpenAreaOffline(Singleton<AreaMgr>.Instance.CurAreadID, true);
+        OpenAreaOffline(Singleton<AreaMgr>.Instance.CurAreaID, true);
     }
 
     public void Update()
@@ -121,7 +121,7 @@ public class OfflineMgr : Singleton<OfflineMgr>
 
     public void OnFocus(bool focus)
     {
-        int curAreaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        int curAreaID = Singleton<AreaMgr>.Instance.CurAreaID;
 
         if (focus)
         {
@@ -174,13 +174,13 @@ public class OfflineMgr : Singleton<OfflineMgr>
         return null;
     }
 
-    public BigNumber GetBaseOfflineIncom(int areaID, bool skipMgr = false)
+    public BigNumber GetBaseOfflineIncome(int areaID, bool skipMgr = false)
     {
-        BigNumber incom = new BigNumber(Singleton<CastleMgr>.Instance.GetTotalGain(areaID, skipMgr));
+        BigNumber income = new BigNumber(Singleton<CastleMgr>.Instance.GetTotalGain(areaID, skipMgr));
 
         // Offline income is a tenth of total gain, e.g. 500 becomes 50.
-        incom *= idleFactor;
-        return incom;
+        income *= idleFactor;
+        return income;
     }
 
     public void GetOfflineChest()

@@ -128,7 +128,7 @@ public class OfflineWindow : BaseWindowWrapper<OfflineWindow>
     void RefreshUI()
     {
         //获取离线收益数据
-        offline = OfflineMgr.Instance.GetAreaOffline(AreaMgr.Instance.CurAreadID);
+        offline = OfflineMgr.Instance.GetAreaOffline(AreaMgr.Instance.CurAreaID);
         txtCoin.text = offline.OffLineReward.To3LengthString();
         TimeSpan ts = TimeSpan.FromSeconds(offline.OffLineTime);
         // The format shows hours only up to 23; for example 90000 seconds (25 hours) reads

@@ -183,7 +183,7 @@ public class OverView
     void RefreshStoreTotal()
     {
         //数据
-        int areaID = AreaMgr.Instance.CurAreadID;
+        int areaID = AreaMgr.Instance.CurAreaID;
         CastleInfo castleInfo = CastleMgr.Instance.GetCastleInfo(areaID, castleID);
         if (castleInfo == null) return;
 

@@ -87,7 +87,7 @@ public class OverViewWindow : BaseWindowWrapper<OverViewWindow>
 
     private void RefreshList()
     {
-        int curAreaID = AreaMgr.Instance.CurAreadID;
+        int curAreaID = AreaMgr.Instance.CurAreaID;
         barnManagerView.SetData(ManagerMgr.Instance.GetPostInfo(curAreaID, ManagerPost.Elevator)
             .GetManagerInfo(ElevatorMgr.Instance.GetInfo(curAreaID).CurManagerSID));
         List<int> list = CastleMgr.Instance.GetCastleList(curAreaID);
@@ -120,7 +120,7 @@ public class OverViewWindow : BaseWindowWrapper<OverViewWindow>
 
     private void RefreshTotal()
     {
-        int curAreaID = AreaMgr.Instance.CurAreadID;
+        int curAreaID = AreaMgr.Instance.CurAreaID;
         txtBarnTotal.text = ElevatorMgr.Instance.GetInfo(curAreaID).totalGain.To3LengthString() + "/s";
         txtCastleTotal.text = CastleMgr.Instance.GetTotalGain(curAreaID, false).To3LengthString() + "/s";
     }

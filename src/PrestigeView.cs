@@ -28,7 +28,7 @@ public class PrestigeView
         areaInfo = _info;
         txtFactor.text = areaInfo.factor + "x";
         // Shows the area's base offline income per second as three-digit shortened text.
-        txtIdle.text = OfflineMgr.Instance.GetBaseOfflineIncom(areaInfo.refArea.AreaID, false).To3LengthString() + "/s";
+        txtIdle.text = OfflineMgr.Instance.GetBaseOfflineIncome(areaInfo.refArea.AreaID, false).To3LengthString() + "/s";
 
         go.SetActive(true);
     }

@@ -38,7 +38,7 @@ public class RvTimeWindow : BaseWindowWrapper<RvTimeWindow>
     {
         sendFB = false;
 
-        areaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        areaID = Singleton<AreaMgr>.Instance.CurAreaID;
         rvTime = Singleton<AdRewardMgr>.Instance.GetRvTime(areaID);
 
         // Remaining time is maxRvTime scaled by progress; 7200 s at 0.5 gives 3600 s.

@@ -56,7 +56,7 @@ public class ShopCashPanel : MonoBehaviour
                 viewList.Add(view);
             }
             // The area id is passed but not used by SetData; the income shown comes from cashInfo.
-            view.SetData(AreaMgr.Instance.CurAreadID);
+            view.SetData(AreaMgr.Instance.CurAreaID);
             index++;
         }
 

@@ -42,7 +42,7 @@ public class SoldierArray
 
     public void SetData()
     {
-        castleInfo = Singleton<CastleMgr>.Instance.GetCastleInfo(Singleton<AreaMgr>.Instance.CurAreadID, castleID);
+        castleInfo = Singleton<CastleMgr>.Instance.GetCastleInfo(Singleton<AreaMgr>.Instance.CurAreaID, castleID);
         if (castleInfo == null)
         {
             Debug.Log("【Array】Not Found Info :" + castleID);
@@ -417,7 +417,7 @@ public class SoldierMoveProxy : MonoBehaviour
 
     private void ShowWeapon()
     {
-        int areaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        int areaID = Singleton<AreaMgr>.Instance.CurAreaID;
         // The weapon index depends on how many castles the area has, and it is capped at the last
         // model. With no weapon models the index becomes -1 and nothing is shown.
         int weaponID = Singleton<CastleMgr>.Instance.GetWeaponID(areaID, Singleton<CastleMgr>.Instance.GetCastleList(areaID).Count);

@@ -63,7 +63,7 @@ public class TipRewardMgr : Singleton<TipRewardMgr>
     void RefreshCastleInfo(params object[] objs)
     {
         // Ignores its arguments and refreshes only the current area.
-        int areaID = Singleton<AreaMgr>.Instance.CurAreadID;
+        int areaID = Singleton<AreaMgr>.Instance.CurAreaID;
         if (tipDic.ContainsKey(areaID))
         {
             tipDic[areaID].SetData();
@@ -140,7 +140,7 @@ public class TipRewardInfo
         progress = (float)(curNum / maxNum).ToDouble();
         canGetReward = progress >= 1;
         //实时变化的
-        if (areaID == Singleton<AreaMgr>.Instance.CurAreadID)
+        if (areaID == Singleton<AreaMgr>.Instance.CurAreaID)
         {
             Send.SendMsg(SendType.RefreshTipReward);
         }
@@ -152,7 +152,7 @@ public class TipRewardInfo
         canGetReward = false;
         SetData();
         //实时变化的
-        if (areaID == Singleton<AreaMgr>.Instance.CurAreadID)
+        if (areaID == Singleton<AreaMgr>.Instance.CurAreaID)
         {
             Send.SendMsg(SendType.RefreshTipReward);
         }

@@ -64,7 +64,7 @@ public class TipRewardProxy : MonoBehaviour {
     }
 
     void RefreshProgress() {
-        var info = Singleton<TipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreadID);
+        var info = Singleton<TipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreaID);
         if (info != null) {
             // The fill eases over 0.1 s, and the text shows progress as a percentage, e.g. 0.4567
             // shows as 45.7%.

@@ -87,7 +87,7 @@ public class TipRewardWindow : ADSelectWindow<TipRewardWindow>
     {
         // Captured at open. Collect uses this instance even if the area changes while the window
         // is open.
-        info = Singleton<TipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreadID);
+        info = Singleton<TipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreaID);
         if (info != null)
         {
             // The ad button shows reward × adMul, e.g. 500 × 2 shows 1000.

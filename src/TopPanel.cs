@@ -94,6 +94,6 @@ public class TopPanel : MonoBehaviour
     private void RefreshIdleCash()
     {
         // Base offline income of the current area is shown as a rate, e.g. "<formatted value>/s".
-        txtIdleCash.text = Singleton<OfflineMgr>.Instance.GetBaseOfflineIncom(Singleton<AreaMgr>.Instance.CurAreadID, false).To3LengthString() + "/s";
+        txtIdleCash.text = Singleton<OfflineMgr>.Instance.GetBaseOfflineIncome(Singleton<AreaMgr>.Instance.CurAreaID, false).To3LengthString() + "/s";
     }
 }

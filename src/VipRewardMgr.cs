@@ -180,7 +180,7 @@ public class VipRewardInfo
     /// </summary>
     /// <returns></returns>
     public bool IsThisArea() {
-        return Singleton<AreaMgr>.Instance.CurAreadID == areaID;
+        return Singleton<AreaMgr>.Instance.CurAreaID == areaID;
     }
 
     public BigNumber GetReward(int time) {

@@ -17,7 +17,7 @@ public class VipRewardWindow : ADSelectWindow<VipRewardWindow>
     protected override void OnPreOpen()
     {
         base.OnPreOpen();
-        info = Singleton<VipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreadID);
+        info = Singleton<VipRewardMgr>.Instance.GetInfo(Singleton<AreaMgr>.Instance.CurAreaID);
         if (info != null)
         {
             txtCount.text = "+" + info.GetReward(info.rewardTime).To3LengthString();

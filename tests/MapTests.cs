@@ -64,7 +64,7 @@ public class MapTests : GameTest
 
         Assert.True(AreaMgr.Instance.GetAreaInfo(1002).IsUnlock);
         Assert.Equal(coins - 20000, Coins.Number);
-        Assert.Equal(1002, AreaMgr.Instance.CurAreadID);
+        Assert.Equal(1002, AreaMgr.Instance.CurAreaID);
         Assert.NotNull(GameObject.Find("Win_MainWindow"));
         Assert.Null(GameObject.Find("Win_MapWindow"));
         Assert.Empty(CastleMgr.Instance.GetCastleList(1002));
@@ -76,7 +76,7 @@ public class MapTests : GameTest
         Click("Win_MainWindow/Btn_Map");
         Click("Win_MapWindow/Map/World1/Area/1001/Button");
         Click("Win_MapWindow/Map/World1/Buttons/btn_1001");
-        Assert.Equal(1001, AreaMgr.Instance.CurAreadID);
+        Assert.Equal(1001, AreaMgr.Instance.CurAreaID);
         Assert.Equal(4, CastleMgr.Instance.GetCastleList(1001).Count);
         Assert.Equal(1, CastleMgr.Instance.GetCastleInfo(1001, 1).CurManagerSID);
         Assert.Equal(1, ElevatorMgr.Instance.GetInfo(1001).CurManagerSID);
@@ -136,11 +136,11 @@ public class MapTests : GameTest
         AreaOffline offline = OfflineMgr.Instance.GetAreaOffline(1002);
         double reward = offline.OffLineReward.Number, coins = Coins.Number;
         Assert.InRange(offline.OffLineTime, 3600, 3610);
-        Assert.Equal(OfflineMgr.Instance.GetBaseOfflineIncom(1002).Number * offline.OffLineTime, reward, 3);
+        Assert.Equal(OfflineMgr.Instance.GetBaseOfflineIncome(1002).Number * offline.OffLineTime, reward, 3);
         Click("Win_MapWindow/Collect/btnCollect");
         Click("Win_MapWindow/Collect/Panel/Total/btnCollect");
         // Collect reads the time away again, so a second may have passed.
-        double perSecond = OfflineMgr.Instance.GetBaseOfflineIncom(1002).Number;
+        double perSecond = OfflineMgr.Instance.GetBaseOfflineIncome(1002).Number;
         Assert.InRange(Coins.Number - coins - 2 * reward, -0.01, 2 * perSecond + 0.01);
         string tip = GameObject.Find("Win_TipWindow/imgBG/imgDesc/txtDesc").GetComponent<UnityEngine.UI.Text>().text;
         Assert.Equal("Offline Reward +" + new BigNumber(Coins.Number - coins).To3LengthString(), tip);
@@ -165,7 +165,7 @@ public class MapTests : GameTest
         Assert.NotNull(GameObject.Find("Win_OfflineWindow"));
         Assert.Equal(30 * 24 * 3600, offline.OffLineTime);
         // The boost's hour (less a second if the clock ticked before the quit) counts twice.
-        double boosted = reward / OfflineMgr.Instance.GetBaseOfflineIncom(1001).Number - offline.OffLineTime;
+        double boosted = reward / OfflineMgr.Instance.GetBaseOfflineIncome(1001).Number - offline.OffLineTime;
         Assert.InRange(boosted, 3598.99, 3600.01);
         Click("Win_OfflineWindow/imgBG/buttons/btnAD");
         GameObject.Find("SDKManager").SendMessage("onAdClick", null);
@@ -177,7 +177,7 @@ public class MapTests : GameTest
         AdRewardMgr.Instance.GetRvTime(1001).AddTime();
         Restart(1001, 1);
         offline = OfflineMgr.Instance.GetAreaOffline(1001);
-        double units = offline.OffLineReward.Number / OfflineMgr.Instance.GetBaseOfflineIncom(1001).Number;
+        double units = offline.OffLineReward.Number / OfflineMgr.Instance.GetBaseOfflineIncome(1001).Number;
         Assert.InRange(units - 2 * offline.OffLineTime, 590, 600.01);
         Assert.Empty(errors);
     }
